@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Lean;
 using net.priririx.lines2k;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.Scripts.Synonia.Grid;
 using DG.Tweening;
 using net.priririx.lines2k;
-using Synonia.Star;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

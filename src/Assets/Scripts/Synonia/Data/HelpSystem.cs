@@ -40,7 +40,7 @@ namespace Assets.Scripts.Synonia.Data
                 _deltaTimeToHelp = 0;
 
             if (_gameManagerGameObject.GetComponent<GameManager>().GetGameState() ==
-                GameManager.GlobalGameState.PlayState && _gridGameObject.activeSelf)
+                GameState.Play && _gridGameObject.activeSelf)
             {
                 // The timer is reset before Help, so the hint repeats every _timeToHelp seconds
                 // while the player stays idle.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
+using net.priririx.lines2k;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Synonia.Data

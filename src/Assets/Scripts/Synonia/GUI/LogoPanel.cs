@@ -1,4 +1,3 @@
-using Assets.Scripts.Configuration;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using Assets.Scripts.GameLogic;
-using Assets.Scripts.Synonia.Analytics;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Configuration;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using net.priririx.lines2k.gameplay.Spells;
-using net.priririx.lines2k.progress;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;

@@ -59,6 +59,7 @@ namespace net.priririx.lines2k.UI
             // Handlers are applied once right after subscribing so the icons match the current
             // state even if no change event fires.
             ResourceManager.Instance.OnChangeIsNoAds += ResourceManager_OnChangeIsNoAds;
+            iap.OnRestorePurchasesComplete += IAP_OnRestorePurchasesComplete;
             soundManager.OnChangeEnabledSound += SoundManager_OnChangeEnabledSound;
             soundManager.OnChangeEnabledMusic += SoundManager_OnChangeEnabledMusic;
 
@@ -84,6 +85,11 @@ namespace net.priririx.lines2k.UI
             {
                 soundManager.OnChangeEnabledSound -= SoundManager_OnChangeEnabledSound;
                 soundManager.OnChangeEnabledMusic -= SoundManager_OnChangeEnabledMusic;
+            }
+
+            if (iap != null)
+            {
+                iap.OnRestorePurchasesComplete -= IAP_OnRestorePurchasesComplete;
             }
 
             if (!ResourceManager.IsNull)

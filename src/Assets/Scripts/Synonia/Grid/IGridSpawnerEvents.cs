@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Synonia.Grid
+{
+    /// <summary>
+    /// The spawner as a tile holds it.
+    /// </summary>
+    public interface IGridSpawnerEvents
+    {
+    }
+}

@@ -1,0 +1,424 @@
+// Stand-in for the Unity engine (not rebuilt: no rendering, no sound, no physics), written from the game's calls.
+// Rendering, camera, particle, collider and audio components: plain holders of the values the scripts set.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        ARGB4444 = 2,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        RGB565 = 7
+    }
+
+    public enum FontStyle
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldAndItalic = 3
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft = 0,
+        UpperCenter = 1,
+        UpperRight = 2,
+        MiddleLeft = 3,
+        MiddleCenter = 4,
+        MiddleRight = 5,
+        LowerLeft = 6,
+        LowerCenter = 7,
+        LowerRight = 8
+    }
+
+    public enum TextAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    /// <summary>Holds a size only: pixels are not kept.</summary>
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            format = textureFormat;
+        }
+
+        public TextureFormat format { get; }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+        }
+
+        public Color GetPixel(int x, int y) => Color.clear;
+
+        public void Apply()
+        {
+        }
+
+        public void Apply(bool updateMipmaps)
+        {
+        }
+
+        public byte[] EncodeToPNG() => Array.Empty<byte>();
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return Create(texture, rect, pivot, 100f);
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            name = source.name;
+        }
+
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+    }
+
+    public class Font : Object
+    {
+        public Material material { get; set; }
+        public int fontSize { get; set; }
+    }
+
+    public class Mesh : Object
+    {
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public Material sharedMaterial { get; set; }
+
+        /// <summary>Unity copies the shared material on first access; here both are the same object.</summary>
+        public Material material
+        {
+            get { return sharedMaterial; }
+            set { sharedMaterial = value; }
+        }
+
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        private List<Vector3> positions = new List<Vector3>();
+
+        public Color startColor { get; set; } = Color.white;
+        public Color endColor { get; set; } = Color.white;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public bool useWorldSpace { get; set; } = true;
+
+        public int positionCount
+        {
+            get { return positions.Count; }
+            set
+            {
+                while (positions.Count < value)
+                {
+                    positions.Add(Vector3.zero);
+                }
+                if (positions.Count > value)
+                {
+                    positions.RemoveRange(value, positions.Count - value);
+                }
+            }
+        }
+
+        public void SetVertexCount(int count) => positionCount = Math.Max(0, count);
+
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+
+        public Vector3 GetPosition(int index) => positions[index];
+
+        public void SetColors(Color start, Color end)
+        {
+            startColor = start;
+            endColor = end;
+        }
+
+        public void SetWidth(float start, float end)
+        {
+            startWidth = start;
+            endWidth = end;
+        }
+    }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+    }
+
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        SolidColor = 2,
+        Depth = 3,
+        Nothing = 4
+    }
+
+    public class Camera : Behaviour
+    {
+        /// <summary>The first enabled camera of the scene tagged "MainCamera", else the first enabled one.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Component c in PlayerLoop.SceneComponents(false))
+                {
+                    if (c is Camera camera && camera.enabled)
+                    {
+                        if (camera.CompareTag("MainCamera"))
+                        {
+                            return camera;
+                        }
+                        first ??= camera;
+                    }
+                }
+                return first;
+            }
+        }
+
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float aspect => (float)Screen.width / Screen.height;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        /// <summary>Identity mapping (there is no projection here).</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+
+        /// <summary>Identity mapping (there is no projection here).</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position) => position;
+
+        public void Render()
+        {
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        private bool playing;
+
+        public Color startColor { get; set; } = Color.white;
+        public float startSize { get; set; } = 1f;
+        public float startLifetime { get; set; } = 1f;
+        public float startSpeed { get; set; } = 1f;
+        public bool loop { get; set; }
+        public int particleCount { get; private set; }
+        public bool isPlaying => playing;
+        public bool isStopped => !playing;
+        public bool isPaused { get; private set; }
+        public MainModule main => new MainModule(this);
+
+        public void Play() => Play(true);
+
+        public void Play(bool withChildren)
+        {
+            playing = true;
+            isPaused = false;
+        }
+
+        public void Stop() => Stop(true);
+
+        public void Stop(bool withChildren)
+        {
+            playing = false;
+            isPaused = false;
+        }
+
+        public void Pause() => Pause(true);
+
+        public void Pause(bool withChildren)
+        {
+            playing = false;
+            isPaused = true;
+        }
+
+        public void Clear() => Clear(true);
+
+        public void Clear(bool withChildren) => particleCount = 0;
+
+        public void Emit(int count) => particleCount += Math.Max(0, count);
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public MinMaxGradient startColor
+            {
+                get { return new MinMaxGradient(system.startColor); }
+                set { system.startColor = value.color; }
+            }
+
+            public bool loop
+            {
+                get { return system.loop; }
+                set { system.loop = value; }
+            }
+        }
+
+        public struct MinMaxGradient
+        {
+            public MinMaxGradient(Color color)
+            {
+                this.color = color;
+            }
+
+            public Color color { get; set; }
+
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+        }
+    }
+
+    public class Collider2D : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius { get; set; } = 0.5f;
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    /// <summary>Silent: only keeps the state and counts what was played.</summary>
+    public class AudioSource : Behaviour
+    {
+        private bool playing;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool mute { get; set; }
+        public bool loop { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public bool isPlaying => playing && clip != null;
+        public AudioClip lastOneShot { get; private set; }
+        public int oneShotCount { get; private set; }
+
+        public void Play() => playing = true;
+
+        public void Stop() => playing = false;
+
+        public void Pause() => playing = false;
+
+        public void UnPause() => playing = true;
+
+        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            lastOneShot = clip;
+            oneShotCount++;
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}

@@ -1,0 +1,266 @@
+// Stand-in for the Unity engine (not rebuilt: no rendering, no sound, no physics), written from the game's calls.
+// Transform and RectTransform. Kept simple: world position = parent world position + localPosition
+// (parent rotation and scale do not move children); world rotation = parent rotation * localRotation;
+// lossyScale = product of the local scales. RectTransform.anchoredPosition is localPosition's x and y.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        [NonSerialized] internal Transform parentTransform;
+        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        [NonSerialized] private Vector3 local = Vector3.zero;
+        [NonSerialized] private Quaternion localRot = Quaternion.identity;
+        [NonSerialized] private Vector3 scale = Vector3.one;
+
+        protected internal Transform()
+        {
+        }
+
+        public Vector3 localPosition
+        {
+            get { return local; }
+            set { local = value; }
+        }
+
+        public Vector3 position
+        {
+            get { return parentTransform == null ? local : parentTransform.position + local; }
+            set { local = parentTransform == null ? value : value - parentTransform.position; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return scale; }
+            set { scale = value; }
+        }
+
+        public Vector3 lossyScale => parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale);
+
+        public Quaternion localRotation
+        {
+            get { return localRot; }
+            set { localRot = value; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRot.eulerAngles; }
+            set { localRot = Quaternion.Euler(value); }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Transform parent
+        {
+            get { return parentTransform; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root => parentTransform == null ? this : parentTransform.root;
+
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public void SetParent(Transform newParent) => SetParent(newParent, true);
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (newParent == parentTransform)
+            {
+                return;
+            }
+            for (Transform t = newParent; t != null; t = t.parentTransform)
+            {
+                if (t == this)
+                {
+                    Debug.LogError("SetParent: a transform cannot become a child of its own child");
+                    return;
+                }
+            }
+            bool wasActive = gameObject.activeInHierarchy;
+            Vector3 world = position;
+            Quaternion worldRot = rotation;
+            if (parentTransform != null)
+            {
+                ListRef.Remove(parentTransform.children, this);
+            }
+            parentTransform = newParent;
+            newParent?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = world;
+                rotation = worldRot;
+            }
+            bool nowActive = gameObject.activeInHierarchy;
+            if (wasActive != nowActive)
+            {
+                PlayerLoop.OnHierarchyActiveChanged(gameObject, nowActive);
+            }
+        }
+
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in current.children)
+                {
+                    if (child.gameObject.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string name) => Find(name);
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t.parentTransform)
+            {
+                if (t == other)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public int GetSiblingIndex() => parentTransform == null ? 0 : ListRef.IndexOf(parentTransform.children, this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentTransform == null)
+            {
+                return;
+            }
+            List<Transform> siblings = parentTransform.children;
+            ListRef.Remove(siblings, this);
+            siblings.Insert(Math.Clamp(index, 0, siblings.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray())
+            {
+                child.SetParent(null, true);
+            }
+        }
+
+        public void Translate(Vector3 translation) => local += translation;
+
+        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
+
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+        internal virtual void CopyLocalFrom(Transform other)
+        {
+            local = other.local;
+            localRot = other.localRot;
+            scale = other.scale;
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        [NonSerialized] private Vector2 size = new Vector2(100f, 100f);
+        [NonSerialized] private Vector2 min = new Vector2(0.5f, 0.5f);
+        [NonSerialized] private Vector2 max = new Vector2(0.5f, 0.5f);
+        [NonSerialized] private Vector2 pivotPoint = new Vector2(0.5f, 0.5f);
+
+        public RectTransform()
+        {
+        }
+
+        /// <summary>The x and y of localPosition.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { return localPosition; }
+            set { localPosition = value; }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { return size; }
+            set { size = value; }
+        }
+
+        public Vector2 anchorMin
+        {
+            get { return min; }
+            set { min = value; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return max; }
+            set { max = value; }
+        }
+
+        public Vector2 pivot
+        {
+            get { return pivotPoint; }
+            set { pivotPoint = value; }
+        }
+
+        /// <summary>Local rectangle of sizeDelta around the pivot (anchors are not stretched).</summary>
+        public Rect rect => new Rect(-pivotPoint.x * size.x, -pivotPoint.y * size.y, size.x, size.y);
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float value)
+        {
+            size = axis == Axis.Horizontal ? new Vector2(value, size.y) : new Vector2(size.x, value);
+        }
+
+        internal override void CopyLocalFrom(Transform other)
+        {
+            base.CopyLocalFrom(other);
+            if (other is RectTransform r)
+            {
+                size = r.size;
+                min = r.min;
+                max = r.max;
+                pivotPoint = r.pivotPoint;
+            }
+        }
+
+        public enum Axis
+        {
+            Horizontal = 0,
+            Vertical = 1
+        }
+    }
+}
