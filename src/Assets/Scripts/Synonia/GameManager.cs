@@ -374,12 +374,12 @@ namespace Assets.Scripts.Synonia
 		{
 			FindObjectOfType<GUI.DialogsPanel>().CloseAllDialogs();
 			// The 0.3 s delay lets the dialogs close before the panel opens; the state change may
-			// still be throttled if another change came in the last 0.2 s.
+			// still be throttled if another change came in the last 0.2 s. The dialogs close the
+			// panel too, so activating it runs its OnEnable, and with it Show, once per opening.
 			DOVirtual.DelayedCall(0.3f,()=>
 			{
 				SetGameState(GameState.RandomSkin);
 				_randomPanelUIGameObject.SetActive(true);
-				_randomPanelUIGameObject.GetComponent<GUI.RandomSkinPanel>().Show();
 			});
 		}
 
