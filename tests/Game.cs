@@ -1,4 +1,5 @@
 using System.IO;
+using Assets.Scripts.Synonia.Grid;
 using DG.Tweening;
 using Lines2K.Start;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace Lines2K.Tests
     /// </summary>
     public static class Game
     {
-        public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "lines2k-tests", "PlayerPrefs.json");
+        public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "lines2k-tests-" + System.Environment.ProcessId, "PlayerPrefs.json");
 
         public static Player Start(bool keepProgress = false)
         {
@@ -27,18 +28,42 @@ namespace Lines2K.Tests
         }
 
         /// <summary>
-        /// A start that skips the tutorial, as a later launch does, and waits until the saved or
-        /// new board is in Play.
+        /// A later launch: the first start plays the tutorial through, then the game starts again
+        /// on the saved progress with the given stars and waits until it is in Play, the
+        /// welcome-back popup closed.
         /// </summary>
         public static Player Launched(int stars = 0)
         {
-            PlayerPrefs.FilePath = PrefsFile;
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs.SetInt("START_COUNT", 1);
+            var first = Start();
+            first.Do("wait 4", "drag 0,0 0,1 0,2 0,3", "wait 4", "drag 1,0 1,1 1,2 1,3", "wait 3");
             PlayerPrefs.SetInt("STARS", stars);
+            PlayerPrefs.Save();
             var player = Start(true);
-            player.Run("wait 5");
+            player.Do("wait 5", "tap WelcomeBackContinueButton", "wait 1");
             return player;
+        }
+
+        /// <summary>
+        /// Writes numbers on the board's tiles: the tile at (x, y) gets the number.
+        /// </summary>
+        public static void SetTile(this Player player, int x, int y, int number)
+        {
+            player.Board.GridItemsGameObjects[x, y].GetComponent<GridItem>().Number = number;
+        }
+
+        public static int Tile(this Player player, int x, int y)
+        {
+            return player.Board.GridItemsGameObjects[x, y].GetComponent<GridItem>().Number;
+        }
+
+        /// <summary>
+        /// A full board with no equal neighbours: 2 to 32 by (x + 2y) mod 5.
+        /// </summary>
+        public static void SetBoardWithoutPairs(this Player player)
+        {
+            for (var x = 0; x < GameScene.Columns; x++)
+                for (var y = 0; y < GameScene.Rows; y++)
+                    player.SetTile(x, y, 2 << ((x + 2 * y) % 5));
         }
 
         public static void Do(this Player player, params string[] commands)

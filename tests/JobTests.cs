@@ -1,6 +1,8 @@
 using System.Linq;
 using Assets.Scripts.Synonia;
+using Assets.Scripts.Synonia.Grid;
 using net.priririx.lines2k;
+using UnityEngine;
 using Xunit;
 
 namespace Lines2K.Tests
@@ -23,7 +25,117 @@ namespace Lines2K.Tests
             Assert.Same(player.Scene.Grid, player.Board);
             Assert.True(player.Scene.GameUIObject.activeSelf);
             Assert.Equal(1, ResourceManager.Instance.StartCount);
-            Assert.DoesNotContain(player.Board.GridItemsGameObjects.Cast<UnityEngine.GameObject>(), tile => tile == null);
+            Assert.DoesNotContain(player.Board.GridItemsGameObjects.Cast<GameObject>(), tile => tile == null);
+        }
+
+        [Fact]
+        public void LaterLaunchShowsTheLogoLoadsTheSavedBoardAndWelcomesBack()
+        {
+            Game.Launched();
+            var saved = ResourceManager.Instance.GridValues_0;
+            PlayerPrefs.SetInt("REACHED_STAR_POPUP_STATUS", 1);
+            var player = Game.Start(true);
+            player.Do("wait 1");
+            Assert.Equal(GameState.Loading, player.Scene.GameManager.GetGameState());
+            Assert.True(player.Scene.LogoObject.activeSelf);
+            player.Do("wait 4");
+            Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());
+            Assert.False(player.Scene.LogoObject.activeSelf);
+            Assert.Equal(saved["Desk3_2"], player.Tile(3, 2));
+            Assert.True(player.Scene.WelcomeBackWindow.ActiveSelf);
+            Assert.True(player.Scene.UIController.ReachedStarPopup.ActiveSelf);
+        }
+
+        [Fact]
+        public void AMoveMergesScoresRefillsAndIsSavedForUndo()
+        {
+            var player = Game.Launched();
+            player.SetBoardWithoutPairs();
+            player.SetTile(0, 0, 16);
+            player.SetTile(1, 0, 16);
+            var above = player.Tile(0, 1);
+            player.Do("drag 0,0 1,0", "wait 3");
+            Assert.Equal(32, player.Tile(1, 0));
+            Assert.Equal(above, player.Tile(0, 0));
+            Assert.DoesNotContain(player.Board.GridItemsGameObjects.Cast<GameObject>(), tile => tile == null);
+            Assert.Equal(32, ResourceManager.Instance.CurrentScore);
+            Assert.Equal(32, ResourceManager.Instance.BestScore);
+            Assert.Contains("Good", player.Show());
+            Assert.Equal(32, ResourceManager.Instance.GridValues_0["Desk1_0"]);
+        }
+
+        [Fact]
+        public void AMergeOf512OpensTheReachedStarPopupWhichGrantsStars()
+        {
+            var player = Game.Launched();
+            player.SetBoardWithoutPairs();
+            player.SetTile(0, 0, 256);
+            player.SetTile(1, 0, 256);
+            player.Do("drag 0,0 1,0", "wait 2");
+            Assert.True(player.Scene.UIController.ReachedStarPopup.ActiveSelf);
+            player.Do("tap ReachedStarContinueButton", "wait 2");
+            Assert.True(ResourceManager.Instance.Stars > 0);
+            Assert.False(player.Scene.UIController.ReachedStarPopup.ActiveSelf);
+        }
+
+        [Fact]
+        public void GameOverOffersReviveThenNoMoreMovesThenTheGameOverWindowAndRestart()
+        {
+            var player = Game.Launched();
+            player.SetBoardWithoutPairs();
+            player.Do("drag 0,0", "wait 4");
+            Assert.Equal(GameState.Revive, player.Scene.GameManager.GetGameState());
+            player.Do("tap ReviveCloseButton", "wait 1");
+            Assert.Equal(GameState.NoMoreMoves, player.Scene.GameManager.GetGameState());
+            player.Do("tap NoMoreMovesNewGameButton", "wait 2");
+            Assert.Equal(GameState.GameOver, player.Scene.GameManager.GetGameState());
+            Assert.Contains("[GameOver]", player.Show());
+            player.Do("tap GameOverRestartButton", "wait 2");
+            Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());
+            Assert.False(player.Scene.Grid.CheckGameOver());
+        }
+
+        [Fact]
+        public void ReviveReshufflesTheSmallTilesOnce()
+        {
+            var player = Game.Launched();
+            player.SetBoardWithoutPairs();
+            player.SetTile(4, 4, 64);
+            player.Do("drag 0,0", "wait 4", "tap ReviveVideoButton", "wait 3");
+            Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());
+            Assert.Equal(64, player.Tile(4, 4));
+            var numbers = player.Board.GridItemsGameObjects.Cast<GameObject>().Select(tile => tile.GetComponent<GridItem>().Number).ToList();
+            Assert.DoesNotContain(16, numbers);
+            Assert.Equal(5, numbers.Count(number => number == 32));
+        }
+
+        [Fact]
+        public void PowerUpsDoubleAndRemoveATileForStarsAndGetDearer()
+        {
+            var player = Game.Launched(100);
+            player.SetBoardWithoutPairs();
+            player.Do("tap PowerUpX2Button", "drag 2,2", "wait 2");
+            Assert.Equal(2 * (2 << ((2 + 4) % 5)), player.Tile(2, 2));
+            Assert.Equal(90, ResourceManager.Instance.Stars);
+            var above = player.Tile(3, 3);
+            player.Do("tap PowerUpHammerButton", "drag 3,2", "wait 2");
+            Assert.Equal(above, player.Tile(3, 2));
+            Assert.Equal(70, ResourceManager.Instance.Stars);
+            Assert.Equal(30, ResourceManager.Instance.ShufflePowerUp.Cost);
+        }
+
+        [Fact]
+        public void UndoGoesBackABoardAndCountsItsSteps()
+        {
+            var player = Game.Launched();
+            player.SetTile(0, 0, 2);
+            player.SetTile(0, 1, 2);
+            player.Do("drag 0,0 0,1", "wait 3");
+            var before = ResourceManager.Instance.GridValues_1;
+            player.Do("tap UndoButton", "wait 2");
+            Assert.Equal(2, ResourceManager.Instance.Undo.Count);
+            Assert.Equal(before["Desk4_4"], player.Tile(4, 4));
+            Assert.Equal(before, ResourceManager.Instance.GridValues_0);
         }
     }
 }

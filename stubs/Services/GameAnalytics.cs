@@ -10,6 +10,12 @@ namespace net.priririx.lines2k
 
         public static GameAnalytics Instance => instance ??= new GameAnalytics();
 
+        /// <summary>A new session (PlayerLoop.Reset) gets a new instance.</summary>
+        static GameAnalytics()
+        {
+            UnityEngine.PlayerLoop.OnReset += () => instance = null;
+        }
+
         public void TrackNewPlayStart(string mode)
         {
             Log($"TrackNewPlayStart({mode})");

@@ -10,6 +10,12 @@ namespace net.priririx.lines2k
 
         public static GameServicesIntegration Instance => instance ??= new GameServicesIntegration();
 
+        /// <summary>A new session (PlayerLoop.Reset) gets a new instance.</summary>
+        static GameServicesIntegration()
+        {
+            UnityEngine.PlayerLoop.OnReset += () => instance = null;
+        }
+
         /// <summary>Always false: there is no Google Play Games account here.</summary>
         public bool IsAuthenticated => false;
 

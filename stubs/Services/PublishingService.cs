@@ -12,6 +12,12 @@ namespace net.priririx.lines2k
 
         public static PublishingService Instance => instance ??= new PublishingService();
 
+        /// <summary>A new session (PlayerLoop.Reset) gets a new instance.</summary>
+        static PublishingService()
+        {
+            UnityEngine.PlayerLoop.OnReset += () => instance = null;
+        }
+
         public event Action OnEnableMusic;
 
         public event Action OnDisableMusic;

@@ -19,6 +19,12 @@ namespace SmartLocalization
 
         public static LanguageManager Instance => instance ??= new LanguageManager();
 
+        /// <summary>A new session (PlayerLoop.Reset) gets a new instance.</summary>
+        static LanguageManager()
+        {
+            UnityEngine.PlayerLoop.OnReset += () => instance = null;
+        }
+
         public static bool HasInstance => instance != null;
 
         public event ChangeLanguageEventHandler OnChangeLanguage;

@@ -109,8 +109,12 @@ namespace UnityEngine
 
         /// <summary>For tests: forgets every object (scene and prefabs) without calling scripts, and clears
         /// coroutines, Invoke, pending Destroy, time, input and the OnLateTick subscribers.</summary>
+        /// <summary>Raised by Reset, so that stand-ins with a process-wide instance start anew.</summary>
+        public static event System.Action OnReset;
+
         public static void Reset()
         {
+            OnReset?.Invoke();
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
