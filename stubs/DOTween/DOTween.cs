@@ -3,7 +3,6 @@
 // All live top-level tweens are advanced once per frame from UnityEngine.PlayerLoop.OnLateTick.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace DG.Tweening
 {
@@ -45,30 +44,21 @@ namespace DG.Tweening
             return count;
         }
 
+        /// <summary>
+        /// The host's PlayerLoop.Reset (a new scene or test) drops the old scene's tweens without
+        /// calling back; the tick is hooked again with the next tween.
+        /// </summary>
+        static DOTween()
+        {
+            UnityEngine.PlayerLoop.OnReset += () => live.Clear();
+        }
+
         internal static void Add(Tween tween)
         {
-            // The host's PlayerLoop.Reset drops all handlers (a new scene or test). When that
-            // happened, the tweens still listed belong to the old scene: drop them without calling
-            // back, then hook again. Removing first keeps a single subscription.
-            if (live.Count > 0 && !IsHooked())
-            {
-                live.Clear();
-            }
+            // Removing first keeps a single subscription.
             UnityEngine.PlayerLoop.OnLateTick -= Tick;
             UnityEngine.PlayerLoop.OnLateTick += Tick;
             live.Add(tween);
-        }
-
-        private static bool IsHooked()
-        {
-            // The event's backing field is read by reflection; without it, assume still hooked.
-            var field = typeof(UnityEngine.PlayerLoop).GetField("OnLateTick", BindingFlags.NonPublic | BindingFlags.Static);
-            if (field == null)
-            {
-                return true;
-            }
-            var handlers = field.GetValue(null) as Delegate;
-            return handlers != null && Array.IndexOf(handlers.GetInvocationList(), new Action<float, float>(Tick)) >= 0;
         }
 
         internal static void Remove(Tween tween)
