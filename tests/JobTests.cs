@@ -137,5 +137,17 @@ namespace Lines2K.Tests
             Assert.Equal(before["Desk4_4"], player.Tile(4, 4));
             Assert.Equal(before, ResourceManager.Instance.GridValues_0);
         }
+
+        [Fact]
+        public void EachOpeningOfTheRandomSkinPanelTakesHundredStarsAndUnlocksOneSkin()
+        {
+            var player = Game.Launched(250);
+            player.Do("key Escape", "wait 1", "tap PauseMenuButton", "wait 1", "tap MenuSkinsDialogButton", "wait 2");
+            player.Do("tap ShopPanelOpenRandomButton", "wait 3");
+            Assert.Equal(150, ResourceManager.Instance.Stars);
+            player.Do("tap RandomSkinGetButton", "wait 2", "tap ShopPanelOpenRandomButton", "wait 3");
+            Assert.Equal(50, ResourceManager.Instance.Stars);
+            Assert.Equal(3, Enumerable.Range(0, 9).Count(id => PlayerPrefs.GetInt("Skin_" + id) == 1));
+        }
     }
 }
