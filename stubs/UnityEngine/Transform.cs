@@ -192,13 +192,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         [NonSerialized] private Vector2 size = new Vector2(100f, 100f);
-        [NonSerialized] private Vector2 min = new Vector2(0.5f, 0.5f);
-        [NonSerialized] private Vector2 max = new Vector2(0.5f, 0.5f);
-        [NonSerialized] private Vector2 pivotPoint = new Vector2(0.5f, 0.5f);
-
-        public RectTransform()
-        {
-        }
 
         /// <summary>The x and y of localPosition.</summary>
         public Vector2 anchoredPosition
@@ -207,42 +200,10 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return size; }
             set { size = value; }
-        }
-
-        public Vector2 anchorMin
-        {
-            get { return min; }
-            set { min = value; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return max; }
-            set { max = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return pivotPoint; }
-            set { pivotPoint = value; }
-        }
-
-        /// <summary>Local rectangle of sizeDelta around the pivot (anchors are not stretched).</summary>
-        public Rect rect => new Rect(-pivotPoint.x * size.x, -pivotPoint.y * size.y, size.x, size.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float value)
-        {
-            size = axis == Axis.Horizontal ? new Vector2(value, size.y) : new Vector2(size.x, value);
         }
 
         internal override void CopyLocalFrom(Transform other)
@@ -251,16 +212,7 @@ namespace UnityEngine
             if (other is RectTransform r)
             {
                 size = r.size;
-                min = r.min;
-                max = r.max;
-                pivotPoint = r.pivotPoint;
             }
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
         }
     }
 }
