@@ -9,11 +9,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
@@ -25,65 +20,6 @@ namespace UnityEngine
         public readonly string header;
     }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public SpaceAttribute(float height = 8f)
-        {
-            this.height = height;
-        }
-
-        public readonly float height;
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-
-        public readonly string tooltip;
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-
-        public readonly float min;
-        public readonly float max;
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class MultilineAttribute : Attribute
-    {
-        public MultilineAttribute(int lines = 3)
-        {
-            this.lines = lines;
-        }
-
-        public readonly int lines;
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute(int minLines = 3, int maxLines = 3)
-        {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
-        }
-
-        public readonly int minLines;
-        public readonly int maxLines;
-    }
-
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
@@ -93,23 +29,5 @@ namespace UnityEngine
         }
 
         public readonly string menuItem;
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName, int order = 0)
-        {
-        }
     }
 }
