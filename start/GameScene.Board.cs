@@ -55,7 +55,8 @@ namespace Lines2K.Start
             for (var i = 0; i < boomParticles.Length; i++)
             {
                 boomParticles[i] = Obj("Boom" + i, GameplayObject.transform, false);
-                boomParticles[i].AddComponent<ParticleSystem>();
+                var main = boomParticles[i].AddComponent<ParticleSystem>().main;
+                main.stopAction = ParticleSystemStopAction.Disable;
             }
 
             Grid = Board("Grid", GameplayObject.transform, boomParticles);

@@ -70,5 +70,24 @@ namespace Lines2K.Tests
         {
             foreach (var command in commands) player.Run(command);
         }
+
+        /// <summary>
+        /// Runs the commands and returns what the game logged meanwhile.
+        /// </summary>
+        public static string Logged(this Player player, params string[] commands)
+        {
+            var console = System.Console.Out;
+            var log = new StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                player.Do(commands);
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+            return log.ToString();
+        }
     }
 }

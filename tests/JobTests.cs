@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.Scripts.Synonia;
 using Assets.Scripts.Synonia.Grid;
+using Lines2K.Start;
 using net.priririx.lines2k;
 using UnityEngine;
 using Xunit;
@@ -71,8 +72,11 @@ namespace Lines2K.Tests
             player.SetBoardWithoutPairs();
             player.SetTile(0, 0, 256);
             player.SetTile(1, 0, 256);
-            player.Do("drag 0,0 1,0", "wait 2");
+            var log = player.Logged("drag 0,0 1,0", "wait 2");
             Assert.True(player.Scene.UIController.ReachedStarPopup.ActiveSelf);
+            var round = player.Board.GridItemsGameObjects[1, 0].transform.Find("Graphic/Round").GetComponent<SpriteRenderer>();
+            Assert.Equal(player.Scene.GameSkins.GetColorForNumber(512, 0), round.color);
+            Assert.DoesNotContain("Color for 512", log);
             player.Do("tap ReachedStarContinueButton", "wait 2");
             Assert.True(ResourceManager.Instance.Stars > 0);
             Assert.False(player.Scene.UIController.ReachedStarPopup.ActiveSelf);
@@ -90,9 +94,30 @@ namespace Lines2K.Tests
             player.Do("tap NoMoreMovesNewGameButton", "wait 2");
             Assert.Equal(GameState.GameOver, player.Scene.GameManager.GetGameState());
             Assert.Contains("[GameOver]", player.Show());
+            Assert.Contains(".onShowVideo()", player.Logged("tap GameOverStarsButton"));
+            Assert.Equal(25, ResourceManager.Instance.Stars);
             player.Do("tap GameOverRestartButton", "wait 2");
             Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());
             Assert.False(player.Scene.Grid.CheckGameOver());
+        }
+
+        [Fact]
+        public void EachNewMaximumPlaysTheMergeEffect()
+        {
+            var player = Game.Launched();
+            var booms = Enumerable.Range(0, 3).Select(i => player.Scene.GameplayObject.transform.Find("Boom" + i).gameObject).ToList();
+            // Above the spawned numbers (2 to 8), below the 512 of the reached-star popup.
+            player.Scene.GridMatch.CurrMaxElement = 16;
+            for (var number = 16; number <= 256; number *= 2)
+            {
+                for (var x = 0; x < GameScene.Columns; x++)
+                    for (var y = 0; y < GameScene.Rows; y++)
+                        player.SetTile(x, y, x < 2 && y == 0 ? number : 1024);
+                var idle = booms.Where(boom => !boom.activeSelf).ToList();
+                player.Do("drag 0,0 1,0", "wait 0.5");
+                Assert.Contains(idle, boom => boom.activeSelf);
+                player.Run("wait 2.5");
+            }
         }
 
         [Fact]

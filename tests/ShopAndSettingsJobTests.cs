@@ -96,8 +96,9 @@ namespace Lines2K.Tests
             player.Do("tap MenuPlayButton", "wait 1");
             SetBoard(player, (x, y) => 2 << (x + 2 * y) % 5);
             player.Do("drag 0,0", "wait 4", "tap ReviveCloseButton", "wait 1", "tap NoMoreMovesNewGameButton", "wait 3",
-                "tap GameOverRateButton", "wait 1", "tap RateUsNeverButton", "wait 1");
-            Assert.Equal(3, ResourceManager.Instance.RateUsValue);
+                "tap GameOverRateButton", "wait 1");
+            Assert.Contains(".onRate()", player.Logged("tap RateUsYesButton", "wait 1"));
+            Assert.Equal(2, ResourceManager.Instance.RateUsValue);
             Assert.False(Screen(player, "RateUs").activeSelf);
         }
 

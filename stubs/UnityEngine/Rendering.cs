@@ -282,50 +282,45 @@ namespace UnityEngine
         }
     }
 
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable
+    }
+
+    /// <summary>No particles are drawn: a played system only runs for its duration (5 s, Unity's
+    /// default), then stops and applies its stop action.</summary>
     public class ParticleSystem : Component
     {
-        private bool playing;
+        private const float duration = 5f;
+        private ParticleSystemStopAction stopAction;
+        private double stopTime = -1;
 
         public Color startColor { get; set; } = Color.white;
-        public float startSize { get; set; } = 1f;
-        public float startLifetime { get; set; } = 1f;
-        public float startSpeed { get; set; } = 1f;
-        public bool loop { get; set; }
-        public int particleCount { get; private set; }
-        public bool isPlaying => playing;
-        public bool isStopped => !playing;
-        public bool isPaused { get; private set; }
         public MainModule main => new MainModule(this);
 
-        public void Play() => Play(true);
-
-        public void Play(bool withChildren)
+        public void Play()
         {
-            playing = true;
-            isPaused = false;
+            if (stopTime < 0)
+            {
+                PlayerLoop.OnLateTick += Tick;
+            }
+            stopTime = Time.timeAsDouble + duration;
         }
 
-        public void Stop() => Stop(true);
-
-        public void Stop(bool withChildren)
+        private void Tick(float deltaTime, float unscaledDeltaTime)
         {
-            playing = false;
-            isPaused = false;
+            if (Time.timeAsDouble < stopTime)
+            {
+                return;
+            }
+            PlayerLoop.OnLateTick -= Tick;
+            stopTime = -1;
+            if (stopAction == ParticleSystemStopAction.Disable && !destroyed)
+            {
+                gameObject.SetActive(false);
+            }
         }
-
-        public void Pause() => Pause(true);
-
-        public void Pause(bool withChildren)
-        {
-            playing = false;
-            isPaused = true;
-        }
-
-        public void Clear() => Clear(true);
-
-        public void Clear(bool withChildren) => particleCount = 0;
-
-        public void Emit(int count) => particleCount += Math.Max(0, count);
 
         public struct MainModule
         {
@@ -336,29 +331,11 @@ namespace UnityEngine
                 this.system = system;
             }
 
-            public MinMaxGradient startColor
+            public ParticleSystemStopAction stopAction
             {
-                get { return new MinMaxGradient(system.startColor); }
-                set { system.startColor = value.color; }
+                get { return system.stopAction; }
+                set { system.stopAction = value; }
             }
-
-            public bool loop
-            {
-                get { return system.loop; }
-                set { system.loop = value; }
-            }
-        }
-
-        public struct MinMaxGradient
-        {
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
-
-            public Color color { get; set; }
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
     }
 
