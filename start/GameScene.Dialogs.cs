@@ -33,8 +33,10 @@ namespace Lines2K.Start
             var shopBack = Btn("ShopPanelBackButton", shop, ShopPanel.BackButtonClick);
             var shopNext = Btn("ShopPanelNextButton", shop, ShopPanel.NextButtonClick);
             var shopClose = Btn("ShopPanelCloseButton", shop, ShopPanel.CloseButtonClick);
-            var shopSelectControl = Rect("ShopPanelSelectControl", shop);
-            var shopSelect = DialogBtn("ShopPanelSelectButton", shopSelectControl, ShopPanel.SelectCurrentSkin, "SText Select");
+            // The select control takes the tap; the select button inside it is only shown for an owned skin.
+            var shopSelectControl = Btn("ShopPanelSelectControl", shop, ShopPanel.SelectCurrentSkin).transform;
+            var shopSelect = Img("ShopPanelSelectButton", shopSelectControl);
+            Label("SText Select", shopSelect.transform);
             var shopRandom = DialogBtn("ShopPanelOpenRandomButton", shop, ShopPanel.RandomSkinButtonClick, "SText OpenRandom");
             shopBack.image.rectTransform.anchoredPosition = new Vector2(-250, 0);
             shopNext.image.rectTransform.anchoredPosition = new Vector2(250, 0);
@@ -92,14 +94,14 @@ namespace Lines2K.Start
             DialogBtn("RateAppNoButton", rate, () => { rateApp.NoClick(); rate.gameObject.SetActive(false); }, "SText No");
             DialogBtn("MenuRateAppButton", MenuWindow, () => rate.gameObject.SetActive(true), "SText RateApp");
 
-            // Startup logo (StartupManager activates it) and the older logo panel
+            // Startup logo (StartupManager activates it), holding the older logo panel
             var logo = Screen("NewLogoPanel", Canvas);
             LogoObject = logo.gameObject;
             Add<NewLogoPanel>(LogoObject, "_first8ImageGameObject", Img("NewLogoFirst8Image", logo).gameObject, "_second8ImageGameObject", Img("NewLogoSecond8Image", logo).gameObject,
                 "_third8ImageGameObject", Img("NewLogoThird8Image", logo).gameObject, "_2kImageGameObject", Img("NewLogo2KImage", logo).gameObject,
                 "_firstLineImageGameObject", Img("NewLogoFirstLineImage", logo).gameObject, "_secondLineImageGameObject", Img("NewLogoSecondLineImage", logo).gameObject,
-                "_roundsGameObject", Img("NewLogoRoundsImage", logo).gameObject, "_logoTextGameObject", Label("NewLogoText", logo, "Lines 2K").gameObject, "_logoDelay", 2.4f);
-            var oldLogo = Screen("LogoPanel", Canvas);
+                "_roundsGameObject", Img("NewLogoRoundsImage", logo).gameObject, "_logoTextGameObject", Label("NewLogoText", logo, "Lines 2K").gameObject, "_logoDelay", 3.5f);
+            var oldLogo = Screen("LogoPanel", logo, true);
             Add<LogoPanel>(oldLogo.gameObject, "_2KImageGameObject", Img("Logo2KImage", oldLogo).gameObject, "_tallerelGamesGameObject", Label("LogoGamesText", oldLogo, "Tallerel Games").gameObject);
 
             // More-games panel: its button slides in a few seconds after start

@@ -108,6 +108,8 @@ namespace Lines2K.Start
                 Set(animations, "topStarIcon", TopStarIcon.gameObject);
             Set(Startup, "_gameManager", GameManager);
             Set(Startup, "_logoGameObject", LogoObject);
+            // The logo panel collapses 0.3 s + _logoDelay after it is enabled, for 0.3 s, ending by 4.1 s.
+            Set(Startup, "_logoTime", 4.2f);
             Set(Startup, "_uiPanels", new List<RectTransform> { TopPanel, BottomPanel });
         }
     }

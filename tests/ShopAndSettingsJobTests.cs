@@ -39,6 +39,20 @@ namespace Lines2K.Tests
         }
 
         [Fact]
+        public void TheDialogShopAppliesAnOwnedSkinAndOnlyNoticesALockedOne()
+        {
+            var player = Game.Launched();
+            PlayerPrefs.SetInt("Skin_1", 1);
+            player.Do("key Escape", "wait 1", "tap PauseMenuButton", "wait 1", "tap MenuSkinsDialogButton", "wait 2",
+                "tap ShopPanelNextButton", "wait 1", "tap ShopPanelNextButton", "wait 1", "tap ShopPanelSelectControl", "wait 0.5");
+            Assert.Contains("Open this skin first", player.Show());
+            Assert.Equal(0, ResourceManager.Instance.CurrentSkin);
+            player.Do("wait 2", "tap ShopPanelBackButton", "wait 1", "tap ShopPanelSelectControl", "wait 1");
+            Assert.Equal(1, ResourceManager.Instance.CurrentSkin);
+            Assert.False(Screen(player, "ShopPanel").activeSelf);
+        }
+
+        [Fact]
         public void SettingsToggleSoundAndMusicAndSwitchTheLanguage()
         {
             var player = Game.Launched();
@@ -148,8 +162,16 @@ namespace Lines2K.Tests
             Assert.Equal(GameState.Loading, player.Scene.GameManager.GetGameState());
             Assert.True(logo.activeSelf);
             Assert.True(logo.transform.Find("NewLogo2KImage").localScale.x > 0.5f);
+            Assert.Contains("[LogoPanel] Tallerel Games", player.Show());
+            Assert.Equal(new Vector2(-108, 0), ((RectTransform)logo.transform.Find("LogoPanel/Logo2KImage")).anchoredPosition);
             Assert.False(more.gameObject.activeSelf);
-            player.Run("wait 2");
+            // The logo text has grown before the panel collapses, and the collapse ends before the logo goes.
+            player.Run("wait 1.9");
+            Assert.Equal(Vector2.one, (Vector2)logo.transform.Find("NewLogoText").localScale);
+            player.Run("wait 0.25");
+            Assert.True(logo.activeSelf);
+            Assert.Equal(0f, logo.transform.localScale.y);
+            player.Run("wait 0.2");
             Assert.False(logo.activeSelf);
             Assert.True(more.gameObject.activeSelf);
             Assert.Equal(new Vector2(0, 90), more.anchoredPosition);
