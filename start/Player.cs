@@ -81,10 +81,35 @@ namespace Lines2K.Start
             }
         }
 
+        /// <summary>
+        /// A tap is also a touch: pointer 0 is down in the frame of the click and up in the next.
+        /// </summary>
         private string Tap(string name)
         {
             var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.interactable);
-            return button != null && button.SimulateClick() ? string.Empty : "No button " + name + " to tap";
+            if (button == null) return "No button " + name + " to tap";
+            var clicked = true;
+            Input.SimulateMouseButton(0, true);
+            Deliver(() => clicked = button.SimulateClick());
+            Frame();
+            Input.SimulateMouseButton(0, false);
+            return clicked ? string.Empty : "No button " + name + " to tap";
+        }
+
+        /// <summary>
+        /// Runs a click or pointer handler; as Unity's event system does, an exception that it
+        /// throws is logged and the game goes on.
+        /// </summary>
+        private static void Deliver(Action handler)
+        {
+            try
+            {
+                handler();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         /// <summary>
@@ -111,11 +136,11 @@ namespace Lines2K.Start
                 {
                     first = tile;
                     Input.SimulateMouseButton(0, true);
-                    tile.GetComponent<GridItem>().GridItemMouseDown();
+                    Deliver(tile.GetComponent<GridItem>().GridItemMouseDown);
                 }
                 else
                 {
-                    tile.GetComponent<GridItem>().GridItemMouseEnter();
+                    Deliver(tile.GetComponent<GridItem>().GridItemMouseEnter);
                 }
                 Frame();
             }
@@ -142,7 +167,7 @@ namespace Lines2K.Start
                 for (var x = 0; x < tiles.GetLength(0); x++)
                 {
                     var item = tiles[x, y] != null ? tiles[x, y].GetComponent<GridItem>() : null;
-                    var cell = item == null || item.Number == 0 ? "." : item.Number + (item.Star ? "*" : "");
+                    var cell = item == null || item.Number == 0 ? "." : item.Number + (item.Star ? "*" : "") + (Pulsing(item.transform) ? "~" : "");
                     text.Append(cell.PadLeft(6));
                 }
                 text.AppendLine();
@@ -154,9 +179,36 @@ namespace Lines2K.Start
                     .Select(t => t.text);
                 text.AppendLine("[" + screen.name + "] " + string.Join(" | ", texts));
             }
-            var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
+            var hand = Board.transform.Find("PointingHand(Clone)");
+            if (Board != Scene.Grid && hand != null && hand.gameObject.activeInHierarchy)
+                text.AppendLine("Hand: " + NearestCell(tiles, hand.position));
+            var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name + (Pulsing(b.transform) ? "~" : ""));
             text.Append("Buttons: " + string.Join(", ", buttons));
             return text.ToString();
+        }
+
+        /// <summary>
+        /// A tile or button whose scale is off 1 at this moment, as a hint or a pulse makes it.
+        /// </summary>
+        private static bool Pulsing(Transform transform)
+        {
+            return transform.localScale != Vector3.one;
+        }
+
+        private static string NearestCell(GameObject[,] tiles, Vector3 position)
+        {
+            var nearest = string.Empty;
+            var distance = float.MaxValue;
+            for (var x = 0; x < tiles.GetLength(0); x++)
+                for (var y = 0; y < tiles.GetLength(1); y++)
+                {
+                    if (tiles[x, y] == null) continue;
+                    var d = Vector2.Distance(tiles[x, y].transform.position, position);
+                    if (d >= distance) continue;
+                    distance = d;
+                    nearest = x + "," + y;
+                }
+            return nearest;
         }
 
         private GameObject Nearest(Transform transform)

@@ -19,7 +19,9 @@ namespace Lines2K.Tests
         {
             var player = Game.Start();
             Assert.Equal(GameState.Tutorial, player.Scene.GameManager.GetGameState());
-            player.Do("wait 4", "drag 0,0 0,1 0,2 0,3", "wait 1");
+            player.Do("wait 5");
+            Assert.Contains("Hand: ", player.Show());
+            player.Do("drag 0,0 0,1 0,2 0,3", "wait 1");
             Assert.Equal("Lesson2", player.Board.name);
             player.Do("wait 3", "drag 1,0 1,1 1,2 1,3", "wait 3");
             Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());

@@ -68,6 +68,20 @@ namespace Lines2K.Tests
         }
 
         [Fact]
+        public void AnExceptionThrownByATappedHandlerIsLoggedAndTheGameGoesOn()
+        {
+            var player = Game.Launched();
+            player.SetBoardWithoutPairs();
+            player.Do("drag 0,0", "wait 4", "tap ReviveVideoButton", "wait 3");
+            player.SetBoardWithoutPairs();
+            player.Do("drag 0,0", "wait 4");
+            Assert.Equal(GameState.NoMoreMoves, player.Scene.GameManager.GetGameState());
+            // The undo history holds one board, so Grid.RevertToPrevState throws.
+            Assert.Contains("Error: System.", player.Logged("tap NoMoreMovesUndoButton"));
+            Assert.Contains("State: ", player.Show());
+        }
+
+        [Fact]
         public void TheBackKeyClosesTheTopOverlayElseStepsTheStateBack()
         {
             var player = Game.Launched();

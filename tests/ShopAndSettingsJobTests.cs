@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Synonia;
 using Assets.Scripts.Synonia.Grid;
@@ -117,22 +118,44 @@ namespace Lines2K.Tests
         }
 
         [Fact]
-        public void AnIdlePlayerSeesAMatchingPairPulse()
+        public void AnIdlePlayerSeesAMatchingPairPulseInTheShowAndATapPutsItOff()
         {
-            var player = Game.Launched();
+            var player = Game.Launched(100);
             // No equal neighbours but the pair (3,3)-(3,4).
             SetBoard(player, (x, y) => x == 3 && y >= 3 ? 64 : 2 << (x + 2 * y) % 5);
-            var pair = new[] { Item(player, 3, 3).transform, Item(player, 3, 4).transform };
-            float pairScale = 1f, otherScale = 1f;
+            var marked = new List<string>();
             for (var i = 0; i < 80; i++)
             {
                 player.Run("wait 0.1");
-                pairScale = Mathf.Max(pairScale, pair.Max(t => t.localScale.x));
-                otherScale = Mathf.Max(otherScale, player.Scene.Grid.GridItemsGameObjects.Cast<GameObject>()
-                    .Where(t => !pair.Contains(t.transform)).Max(t => t.transform.localScale.x));
+                marked.AddRange(Marked(player.Show()));
             }
-            Assert.True(pairScale > 1.1f, "pair scale " + pairScale);
-            Assert.Equal(1f, otherScale);
+            Assert.Equal(new[] { "3,3", "3,4" }, marked.Where(m => m.Contains(',')).Distinct().OrderBy(m => m));
+            // Few moves left and stars enough: the hint pulses a power-up button.
+            Assert.Contains(marked, m => m.StartsWith("PowerUp"));
+            marked.Clear();
+            for (var i = 0; i < 80; i++)
+            {
+                player.Run(i % 10 == 0 ? "tap DeveloperTapArea" : "wait 0.1");
+                marked.AddRange(Marked(player.Show()));
+            }
+            Assert.DoesNotContain(marked, m => m.Contains(','));
+        }
+
+        /// <summary>
+        /// The tiles (as "x,y") and buttons that `show` marks as off scale 1.
+        /// </summary>
+        private static IEnumerable<string> Marked(string show)
+        {
+            var lines = show.Split('\n').Select(l => l.TrimEnd()).ToList();
+            var board = lines.FindIndex(l => l.StartsWith("Board"));
+            for (var row = 0; row < GameScene.Rows; row++)
+            {
+                var cells = lines[board + 1 + row].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+                for (var x = 0; x < cells.Length; x++)
+                    if (cells[x].EndsWith("~")) yield return x + "," + (GameScene.Rows - 1 - row);
+            }
+            foreach (var button in lines.Last().Substring("Buttons: ".Length).Split(", "))
+                if (button.EndsWith("~")) yield return button;
         }
 
         [Fact]
