@@ -10,33 +10,24 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
         NonConsumable,
-        Subscription
     }
 
     public enum InitializationFailureReason
     {
         PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending
     }
 
     public enum PurchaseFailureReason
     {
         PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
         Unknown
     }
 
@@ -81,7 +72,6 @@ namespace UnityEngine.Purchasing
 
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase { get; internal set; } = true;
         public bool hasReceipt { get; internal set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
@@ -95,8 +85,6 @@ namespace UnityEngine.Purchasing
         {
             this.products = products;
         }
-
-        public Product[] all => products;
 
         public Product WithID(string id)
         {

@@ -20,31 +20,11 @@ namespace UnityEngine
             Debug.Log($"AndroidJavaClass {className}.{method}({list})");
         }
 
-        public void Call(string methodName, params object[] args) => LogCall(methodName, args);
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            LogCall(methodName, args);
-            return default;
-        }
-
         public void CallStatic(string methodName, params object[] args) => LogCall(methodName, args);
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
             LogCall(methodName, args);
-            return default;
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            LogCall(fieldName, null);
-            return default;
-        }
-
-        public T GetStatic<T>(string fieldName)
-        {
-            LogCall(fieldName, null);
             return default;
         }
 

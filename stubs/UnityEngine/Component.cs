@@ -42,18 +42,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => owner.GetComponent(type);
 
         public T[] GetComponents<T>() => owner.GetComponents<T>();
-
-        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>() => owner.GetComponentsInChildren<T>();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => owner.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -85,8 +73,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -108,23 +94,11 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, methodName);
 
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1f);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Coroutines.AddInvoke(this, methodName, time, repeatRate);
         }
-
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => Coroutines.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

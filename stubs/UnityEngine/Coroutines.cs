@@ -24,59 +24,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly double until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            until = Time.unscaledTimeAsDouble + time;
-        }
-
-        public override bool keepWaiting => Time.unscaledTimeAsDouble < until - 1e-9;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -84,11 +31,9 @@ namespace UnityEngine
         internal string methodName;
         internal bool done;
         internal int lastStepFrame;
-        // What the routine waits for: nothing (next frame), a game time, the end of a frame, another coroutine or a custom instruction.
+        // What the routine waits for: nothing (next frame), a game time or the end of a frame.
         internal double resumeAt = double.NegativeInfinity;
         internal int endOfFrame = -1;
-        internal Coroutine child;
-        internal CustomYieldInstruction custom;
 
         internal Coroutine()
         {
@@ -130,8 +75,6 @@ namespace UnityEngine
             c.lastStepFrame = Time.frameCount;
             c.resumeAt = double.NegativeInfinity;
             c.endOfFrame = -1;
-            c.child = null;
-            c.custom = null;
             try
             {
                 if (!c.routine.MoveNext())
@@ -154,15 +97,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _:
                     c.endOfFrame = PlayerLoop.InFrame && !PlayerLoop.InEndOfFrame ? Time.frameCount : Time.frameCount + 1;
                     break;
-                case Coroutine other:
-                    c.child = other;
-                    break;
-                case CustomYieldInstruction custom:
-                    c.custom = custom;
-                    break;
-                case IEnumerator nested:
-                    c.child = Start(c.owner, nested, null);
-                    break;
             }
         }
 
@@ -175,14 +109,6 @@ namespace UnityEngine
             if (endOfFramePhase || c.lastStepFrame >= Time.frameCount)
             {
                 return false;
-            }
-            if (c.child != null)
-            {
-                return c.child.done;
-            }
-            if (c.custom != null)
-            {
-                return !c.custom.keepWaiting;
             }
             return Time.timeAsDouble >= c.resumeAt - 1e-9;
         }
@@ -256,11 +182,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
         }
 
         /// <summary>Calls the due Invoke entries; they run on game time while their behaviour lives.</summary>

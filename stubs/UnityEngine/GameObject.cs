@@ -87,8 +87,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool isStatic { get; set; }
-
         public bool CompareTag(string tag) => tagName == tag;
 
         /// <summary>Sets activeSelf without any lifecycle call (used while Instantiate builds a copy).</summary>
@@ -257,19 +255,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
-
         /// <summary>Calls the named method (private ones too) on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName, object value = null)
         {
@@ -283,65 +268,6 @@ namespace UnityEngine
         }
 
         // ---- Scene queries ----
-
-        /// <summary>Finds an active scene object by name, or by path "a/b/c" from a root.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in PlayerLoop.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (name.Contains('/'))
-                {
-                    if (go.transform.parentTransform == null)
-                    {
-                        string[] parts = name.TrimStart('/').Split('/', 2);
-                        if (go.name == parts[0])
-                        {
-                            Transform found = go.transform.Find(parts[1]);
-                            if (found != null && found.gameObject.activeInHierarchy)
-                            {
-                                return found.gameObject;
-                            }
-                        }
-                    }
-                }
-                else if (go.name == name)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in PlayerLoop.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.CompareTag(tag))
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in PlayerLoop.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.CompareTag(tag))
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

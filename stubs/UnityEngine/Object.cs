@@ -20,8 +20,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         /// <summary>A shallow copy with its own instance id (Instantiate of an asset that is not a GameObject).</summary>
         internal Object CloneShallow()
         {
@@ -30,8 +28,6 @@ namespace UnityEngine
             copy.destroyed = false;
             return copy;
         }
-
-        public int GetInstanceID() => instanceId;
 
         public override string ToString() => $"{name} ({GetType().FullName})";
 
@@ -110,18 +106,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                PlayerLoop.DestroyNow(obj);
-            }
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         // ---- Scene queries ----
 
         public static T FindObjectOfType<T>() where T : class
@@ -188,19 +172,5 @@ namespace UnityEngine
                 list.RemoveAt(index);
             }
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
         /// the unscaled delta time (the tween and pool stand-ins advance on it).</summary>
         public static event Action<float, float> OnLateTick;
 
-        public static bool IsLoadingScene => loading;
-
         /// <summary>True while RunFrame runs.</summary>
         public static bool InFrame { get; private set; }
 

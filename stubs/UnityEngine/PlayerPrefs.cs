@@ -94,19 +94,6 @@ namespace UnityEngine
             ints[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            EnsureLoaded();
-            return floats.TryGetValue(key, out float v) ? v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            EnsureLoaded();
-            Remove(key);
-            floats[key] = value;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             EnsureLoaded();
@@ -124,12 +111,6 @@ namespace UnityEngine
         {
             EnsureLoaded();
             return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            EnsureLoaded();
-            Remove(key);
         }
 
         public static void DeleteAll()

@@ -8,39 +8,8 @@ namespace UnityEngine
     public enum TextureFormat
     {
         Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
-        RGB565 = 7
-    }
-
-    public enum FontStyle
-    {
-        Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        BoldAndItalic = 3
-    }
-
-    public enum TextAnchor
-    {
-        UpperLeft = 0,
-        UpperCenter = 1,
-        UpperRight = 2,
-        MiddleLeft = 3,
-        MiddleCenter = 4,
-        MiddleRight = 5,
-        LowerLeft = 6,
-        LowerCenter = 7,
-        LowerRight = 8
-    }
-
-    public enum TextAlignment
-    {
-        Left = 0,
-        Center = 1,
-        Right = 2
     }
 
     public class Texture : Object
@@ -73,12 +42,6 @@ namespace UnityEngine
         {
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-        }
-
-        public Color GetPixel(int x, int y) => Color.clear;
-
         public void Apply()
         {
         }
@@ -86,8 +49,6 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps)
         {
         }
-
-        public byte[] EncodeToPNG() => Array.Empty<byte>();
     }
 
     public class Sprite : Object
@@ -136,11 +97,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public Material material { get; set; }
-        public int fontSize { get; set; }
-    }
-
-    public class Mesh : Object
-    {
     }
 
     public class Renderer : Component
@@ -156,9 +112,6 @@ namespace UnityEngine
         }
 
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer
@@ -169,9 +122,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public class LineRenderer : Renderer
@@ -180,9 +130,6 @@ namespace UnityEngine
 
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -204,18 +151,10 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
 
-        public Vector3 GetPosition(int index) => positions[index];
-
         public void SetColors(Color start, Color end)
         {
             startColor = start;
             endColor = end;
-        }
-
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
         }
     }
 
@@ -224,19 +163,6 @@ namespace UnityEngine
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public Font font { get; set; }
-        public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public TextAnchor anchor { get; set; }
-        public TextAlignment alignment { get; set; }
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
     }
 
     public class Camera : Behaviour
@@ -263,23 +189,9 @@ namespace UnityEngine
         }
 
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>Identity mapping (there is no projection here).</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-
-        /// <summary>Identity mapping (there is no projection here).</summary>
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
-
-        public void Render()
-        {
-        }
     }
 
     public enum ParticleSystemStopAction
@@ -342,60 +254,24 @@ namespace UnityEngine
     public class Collider2D : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
     }
 
     public class CircleCollider2D : Collider2D
     {
-        public float radius { get; set; } = 0.5f;
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = Vector2.one;
     }
 
     public class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
-    /// <summary>Silent: only keeps the state and counts what was played.</summary>
+    /// <summary>Silent: plays nothing.</summary>
     public class AudioSource : Behaviour
     {
-        private bool playing;
-
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool isPlaying => playing && clip != null;
-        public AudioClip lastOneShot { get; private set; }
-        public int oneShotCount { get; private set; }
 
-        public void Play() => playing = true;
-
-        public void Stop() => playing = false;
-
-        public void Pause() => playing = false;
-
-        public void UnPause() => playing = true;
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
-            lastOneShot = clip;
-            oneShotCount++;
         }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

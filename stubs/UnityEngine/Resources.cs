@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public string text { get; }
 
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-
         public override string ToString() => text;
     }
 
@@ -72,30 +70,10 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static void UnloadUnusedAssets()
-        {
-        }
     }
 
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
-            }
-            object target = Serialization.NewInstance(type);
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                Fill(doc.RootElement, target);
-            }
-            return target;
-        }
-
         /// <summary>Overwrites the serialized fields named in the JSON object; others keep their values.</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

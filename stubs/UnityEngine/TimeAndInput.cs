@@ -12,16 +12,9 @@ namespace UnityEngine
         public static float time => (float)gameTime;
         public static double timeAsDouble => gameTime;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)realTime;
-        public static double unscaledTimeAsDouble => realTime;
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)gameTime;
 
-        /// <summary>Simulated: the unscaled time of the player loop, not the wall clock.</summary>
-        public static float realtimeSinceStartup => (float)realTime;
-        public static float timeSinceLevelLoad => (float)gameTime;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float delta)
@@ -55,13 +48,9 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
-        public static bool anyKey => frameKeys.Count > 0 || held[0] || held[1] || held[2];
-        public static bool anyKeyDown => frameKeys.Count > 0 || down[0] || down[1] || down[2];
 
         public static bool GetKeyDown(KeyCode key) => frameKeys.Contains(key);
         public static bool GetKey(KeyCode key) => frameKeys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
 
         public static bool GetMouseButton(int button) => Valid(button) && held[button];
         public static bool GetMouseButtonDown(int button) => Valid(button) && down[button];

@@ -38,24 +38,10 @@ namespace UnityEngine
             set { scale = value; }
         }
 
-        public Vector3 lossyScale => parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale);
-
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
-        }
-
         public Quaternion rotation
         {
             get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
             set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
         }
 
         public Vector3 eulerAngles
@@ -69,8 +55,6 @@ namespace UnityEngine
             get { return parentTransform; }
             set { SetParent(value, true); }
         }
-
-        public Transform root => parentTransform == null ? this : parentTransform.root;
 
         public int childCount => children.Count;
 
@@ -135,49 +119,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform FindChild(string name) => Find(name);
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex() => parentTransform == null ? 0 : ListRef.IndexOf(parentTransform.children, this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null)
-            {
-                return;
-            }
-            List<Transform> siblings = parentTransform.children;
-            ListRef.Remove(siblings, this);
-            siblings.Insert(Math.Clamp(index, 0, siblings.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public void Translate(Vector3 translation) => local += translation;
-
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

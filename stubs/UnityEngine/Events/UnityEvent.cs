@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract int GetListenerCount();
     }
 
     [Serializable]
@@ -24,11 +23,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => Listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => Listeners.Remove(call);
-
         public void RemoveAllListeners() => Listeners.Clear();
-
-        public override int GetListenerCount() => Listeners.Count;
 
         private List<UnityAction> Listeners => listeners ??= new List<UnityAction>();
 
@@ -49,11 +44,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
 
-        public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
-
         public void RemoveAllListeners() => Listeners.Clear();
-
-        public override int GetListenerCount() => Listeners.Count;
 
         private List<UnityAction<T0>> Listeners => listeners ??= new List<UnityAction<T0>>();
 
