@@ -37,6 +37,11 @@ namespace Lines2K.Tests
             var round = tile.transform.Find("Graphic/Round").GetComponent<SpriteRenderer>();
             Assert.Equal(player.Scene.GameSkins.GetColorForNumber(tile.Number, 1), round.color);
             Assert.NotEqual(player.Scene.GameSkins.GetColorForNumber(tile.Number, 0), round.color);
+            // The bought skin has its own colour for 512.
+            player.Run("wait 1");
+            SetBoard(player, (x, y) => x < 2 && y == 0 ? 256 : 2 << (x + 2 * y) % 5);
+            Assert.DoesNotContain("Color for 512", player.Logged("drag 0,0 1,0", "wait 2"));
+            Assert.Equal(player.Scene.GameSkins.GetColorForNumber(512, 1), Item(player, 1, 0).transform.Find("Graphic/Round").GetComponent<SpriteRenderer>().color);
         }
 
         [Fact]
