@@ -35,7 +35,7 @@ namespace Lines2K.Tests
         public static Player Launched(int stars = 0)
         {
             var first = Start();
-            first.Do("wait 4", "drag 0,0 0,1 0,2 0,3", "wait 4", "drag 1,0 1,1 1,2 1,3", "wait 3");
+            first.Do("wait 4", "drag 1,2 2,2 3,2 4,2", "wait 4", "drag 1,2 2,2 3,2 4,2", "wait 3");
             PlayerPrefs.SetInt("STARS", stars);
             PlayerPrefs.Save();
             var player = Start(true);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Synonia;
 using Assets.Scripts.Synonia.Grid;
@@ -19,11 +20,15 @@ namespace Lines2K.Tests
         {
             var player = Game.Start();
             Assert.Equal(GameState.Tutorial, player.Scene.GameManager.GetGameState());
-            player.Do("wait 5");
-            Assert.Contains("Hand: ", player.Show());
-            player.Do("drag 0,0 0,1 0,2 0,3", "wait 1");
+            // The lesson's pointing hand sweeps along the chain to drag.
+            player.Run("wait 3.5");
+            var hands = new List<string>();
+            for (var i = 0; i < 30; i++, player.Run("wait 0.1"))
+                hands.AddRange(player.Show().Split('\n').Where(line => line.StartsWith("Hand: ")));
+            Assert.Equal(new[] { "Hand: 1,2", "Hand: 2,2", "Hand: 3,2", "Hand: 4,2" }, hands.Distinct().OrderBy(hand => hand));
+            player.Do("drag 1,2 2,2 3,2 4,2", "wait 1");
             Assert.Equal("Lesson2", player.Board.name);
-            player.Do("wait 3", "drag 1,0 1,1 1,2 1,3", "wait 3");
+            player.Do("wait 3", "drag 1,2 2,2 3,2 4,2", "wait 3");
             Assert.Equal(GameState.Play, player.Scene.GameManager.GetGameState());
             Assert.Same(player.Scene.Grid, player.Board);
             Assert.True(player.Scene.GameUIObject.activeSelf);

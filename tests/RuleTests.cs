@@ -198,17 +198,17 @@ namespace Lines2K.Tests
             var player = Game.Start();
             player.Do("wait 4");
             var original = Numbers(player);
-            player.Do("drag 0,0 0,1", "wait 4");
+            player.Do("drag 1,2 2,2", "wait 4");
             Assert.Equal("Lesson1", player.Board.name);
             Assert.Equal(original, Numbers(player));
 
-            player.Do("drag 0,2 0,3", "wait 2");
+            player.Do("drag 3,2 4,2", "wait 2");
             Assert.NotEqual(original, Numbers(player));
-            player.Do("drag 0,0 0,1", "wait 4");
+            player.Do("drag 1,2 2,2", "wait 4");
             Assert.Equal("Lesson1", player.Board.name);
             Assert.Equal(original, Numbers(player));
 
-            player.Do("drag 0,0 0,1 0,2 0,3", "wait 1");
+            player.Do("drag 1,2 2,2 3,2 4,2", "wait 1");
             Assert.Equal("Lesson2", player.Board.name);
         }
 

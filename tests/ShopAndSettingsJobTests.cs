@@ -182,7 +182,7 @@ namespace Lines2K.Tests
         [Fact]
         public void ALaterLaunchShowsTheLogoWhileLoadingAndSlidesInTheMoreGamesButton()
         {
-            Game.Start().Do("wait 4", "drag 0,0 0,1 0,2 0,3", "wait 4", "drag 1,0 1,1 1,2 1,3", "wait 3");
+            Game.Start().Do("wait 4", "drag 1,2 2,2 3,2 4,2", "wait 4", "drag 1,2 2,2 3,2 4,2", "wait 3");
             var player = Game.Start(true);
             var logo = player.Scene.LogoObject;
             var more = (RectTransform)Screen(player, "MoreGamesPanel").transform.GetChild(0);
