@@ -179,9 +179,9 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.timeAsDouble + delay, rate = rate });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            invokes.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
+            invokes.RemoveAll(e => ReferenceEquals(e.owner, owner));
         }
 
         /// <summary>Calls the due Invoke entries; they run on game time while their behaviour lives.</summary>

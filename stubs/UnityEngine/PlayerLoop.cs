@@ -397,7 +397,7 @@ namespace UnityEngine
         private static void ForgetBehaviour(MonoBehaviour b, bool callOnDestroy)
         {
             Coroutines.StopAll(b);
-            Coroutines.CancelInvoke(b, null);
+            Coroutines.CancelInvokes(b);
             if (callOnDestroy && b.awoken && !b.destroyed)
             {
                 Call(b, "OnDestroy");

@@ -12,7 +12,6 @@ namespace UnityEngine
         private static string filePath;
         private static string loadedFrom;
         private static Dictionary<string, int> ints = new Dictionary<string, int>();
-        private static Dictionary<string, float> floats = new Dictionary<string, float>();
         private static Dictionary<string, string> strings = new Dictionary<string, string>();
 
         /// <summary>The JSON file: $LINES2K_PREFS if set, else ~/.lines2k/PlayerPrefs.json. Setting it makes
@@ -37,7 +36,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> ints { get; set; }
-            public Dictionary<string, float> floats { get; set; }
             public Dictionary<string, string> strings { get; set; }
         }
 
@@ -50,7 +48,6 @@ namespace UnityEngine
             }
             loadedFrom = path;
             ints = new Dictionary<string, int>();
-            floats = new Dictionary<string, float>();
             strings = new Dictionary<string, string>();
             if (!File.Exists(path))
             {
@@ -60,7 +57,6 @@ namespace UnityEngine
             {
                 var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path));
                 ints = store?.ints ?? ints;
-                floats = store?.floats ?? floats;
                 strings = store?.strings ?? strings;
             }
             catch (Exception e)
@@ -75,7 +71,7 @@ namespace UnityEngine
             string path = FilePath;
             string folder = Path.GetDirectoryName(Path.GetFullPath(path));
             Directory.CreateDirectory(folder);
-            var store = new Store { ints = ints, floats = floats, strings = strings };
+            var store = new Store { ints = ints, strings = strings };
             string temp = path + ".tmp";
             File.WriteAllText(temp, JsonSerializer.Serialize(store, new JsonSerializerOptions { WriteIndented = true }));
             File.Move(temp, path, true);
@@ -110,21 +106,19 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             EnsureLoaded();
-            return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
+            return ints.ContainsKey(key) || strings.ContainsKey(key);
         }
 
         public static void DeleteAll()
         {
             EnsureLoaded();
             ints.Clear();
-            floats.Clear();
             strings.Clear();
         }
 
         private static void Remove(string key)
         {
             ints.Remove(key);
-            floats.Remove(key);
             strings.Remove(key);
         }
     }
