@@ -182,7 +182,7 @@ namespace Lines2K.Start
             var hand = Board.transform.Find("PointingHand(Clone)");
             if (Board != Scene.Grid && hand != null && hand.gameObject.activeInHierarchy)
                 text.AppendLine("Hand: " + NearestCell(tiles, hand.position));
-            var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name + (Pulsing(b.transform) ? "~" : ""));
+            var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name + (PulsingOnScreen(b.transform) ? "~" : ""));
             text.Append("Buttons: " + string.Join(", ", buttons));
             return text.ToString();
         }
@@ -193,6 +193,16 @@ namespace Lines2K.Start
         private static bool Pulsing(Transform transform)
         {
             return transform.localScale != Vector3.one;
+        }
+
+        /// <summary>
+        /// A button whose scale on screen is off 1: its own scale or that of a parent, as the undo hint pulses its step panel.
+        /// </summary>
+        private static bool PulsingOnScreen(Transform transform)
+        {
+            for (; transform != null; transform = transform.parent)
+                if (Pulsing(transform)) return true;
+            return false;
         }
 
         private static string NearestCell(GameObject[,] tiles, Vector3 position)

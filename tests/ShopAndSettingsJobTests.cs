@@ -126,24 +126,37 @@ namespace Lines2K.Tests
         public void AnIdlePlayerSeesAMatchingPairPulseInTheShowAndATapPutsItOff()
         {
             var player = Game.Launched(100);
-            // No equal neighbours but the pair (3,3)-(3,4).
+            // One merge leaves a board to undo to; then no equal neighbours but the pair (3,3)-(3,4).
+            SetBoard(player, (x, y) => x < 2 && y == 0 ? 4 : 2 << (x + 2 * y) % 5);
+            player.Do("drag 0,0 1,0", "wait 3");
             SetBoard(player, (x, y) => x == 3 && y >= 3 ? 64 : 2 << (x + 2 * y) % 5);
-            var marked = new List<string>();
-            for (var i = 0; i < 80; i++)
-            {
-                player.Run("wait 0.1");
-                marked.AddRange(Marked(player.Show()));
-            }
+            var marked = Idle(player, 130, false);
             Assert.Equal(new[] { "3,3", "3,4" }, marked.Where(m => m.Contains(',')).Distinct().OrderBy(m => m));
-            // Few moves left and stars enough: the hint pulses a power-up button.
+            // Few moves left and stars enough: the hint pulses a power-up button, not the undo.
             Assert.Contains(marked, m => m.StartsWith("PowerUp"));
-            marked.Clear();
-            for (var i = 0; i < 80; i++)
+            Assert.DoesNotContain("UndoButton~", marked);
+            // A tap ends the pulse under way, and taps every second keep the tiles still.
+            player.Do("tap DeveloperTapArea", "wait 1");
+            Assert.DoesNotContain(Idle(player, 80, true), m => m.Contains(','));
+            // Stars short of x2 and undo steps left: the undo step panel pulses, marking its button.
+            ResourceManager.Instance.Stars = 0;
+            marked = Idle(player, 130, false);
+            Assert.Contains("UndoButton~", marked);
+            Assert.DoesNotContain(marked, m => m.StartsWith("PowerUp"));
+        }
+
+        /// <summary>
+        /// What `show` marks every 0.1 s of the given count, tapping once a second when asked.
+        /// </summary>
+        private static List<string> Idle(Player player, int count, bool tapping)
+        {
+            var marked = new List<string>();
+            for (var i = 0; i < count; i++)
             {
-                player.Run(i % 10 == 0 ? "tap DeveloperTapArea" : "wait 0.1");
+                player.Run(tapping && i % 10 == 0 ? "tap DeveloperTapArea" : "wait 0.1");
                 marked.AddRange(Marked(player.Show()));
             }
-            Assert.DoesNotContain(marked, m => m.Contains(','));
+            return marked;
         }
 
         /// <summary>

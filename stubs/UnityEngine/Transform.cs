@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not rebuilt: no rendering, no sound, no physics), written from the game's calls.
 // Transform and RectTransform. Kept simple: world position = parent world position + localPosition
-// (parent rotation and scale do not move children); world rotation = parent rotation * localRotation;
-// lossyScale = product of the local scales. RectTransform.anchoredPosition is localPosition's x and y.
+// (parent rotation and scale do not move children); world rotation = parent rotation * localRotation.
+// RectTransform.anchoredPosition is localPosition's x and y.
 using System;
 using System.Collections;
 using System.Collections.Generic;
