@@ -135,7 +135,7 @@ namespace Lines2K.Tests
             // Few moves left and stars enough: the hint pulses a power-up button, not the undo.
             Assert.Contains(marked, m => m.StartsWith("PowerUp"));
             Assert.DoesNotContain("UndoButton~", marked);
-            // A tap ends the pulse under way, and taps every second keep the tiles still.
+            // After a tap, a second for a pulse under way to end; then taps every second keep the tiles still.
             player.Do("tap DeveloperTapArea", "wait 1");
             Assert.DoesNotContain(Idle(player, 80, true), m => m.Contains(','));
             // Stars short of x2 and undo steps left: the undo step panel pulses, marking its button.
