@@ -62,7 +62,12 @@ namespace Lines2K.Tests
             player.SetTile(0, 0, 16);
             player.SetTile(1, 0, 16);
             var above = player.Tile(0, 1);
+            // The praise label previews the chain's points while it is built.
+            var praise = Resources.FindObjectsOfTypeAll<UnityEngine.UI.Text>().First(t => t.name == "Praise");
+            var previews = new List<string>();
+            player.Board.GetComponent<GridInput>().takeItem += (tile, count) => previews.Add(praise.text);
             player.Do("drag 0,0 1,0", "wait 3");
+            Assert.Equal(new[] { "0", "32" }, previews);
             Assert.Equal(32, player.Tile(1, 0));
             Assert.Equal(above, player.Tile(0, 0));
             Assert.DoesNotContain(player.Board.GridItemsGameObjects.Cast<GameObject>(), tile => tile == null);
@@ -101,6 +106,11 @@ namespace Lines2K.Tests
             player.Do("tap NoMoreMovesNewGameButton", "wait 2");
             Assert.Equal(GameState.GameOver, player.Scene.GameManager.GetGameState());
             Assert.Contains("[GameOver]", player.Show());
+            // A skipped video grants nothing; one watched to the end grants 25 stars.
+            PublishingService.Instance.WatchedToTheEnd = false;
+            player.Run("tap GameOverStarsButton");
+            Assert.Equal(0, ResourceManager.Instance.Stars);
+            PublishingService.Instance.WatchedToTheEnd = true;
             Assert.Contains(".onShowVideo()", player.Logged("tap GameOverStarsButton"));
             Assert.Equal(25, ResourceManager.Instance.Stars);
             player.Do("tap GameOverRestartButton", "wait 2");

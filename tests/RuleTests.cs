@@ -9,6 +9,7 @@ using Assets.Scripts.Synonia;
 using Assets.Scripts.Synonia.Grid;
 using Lines2K.Start;
 using net.priririx.lines2k;
+using Synonia.Data;
 using Synonia.GUI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -129,6 +130,16 @@ namespace Lines2K.Tests
             Assert.False(rm.X2PowerUp.IsUse);
             Assert.True(Window(player, "ShopStars").activeSelf);
             Assert.Equal(9, rm.Stars);
+            // A power-up that the stars do not cover shows in the panel's not-available colour.
+            Assert.Equal(new Color32(153, 153, 153, 255), (Color32)player.Scene.PowerUpPanel.transform.Find("PowerUpX2Button").GetComponent<Image>().color);
+
+            // A stars shop button grants 25 stars only for a video watched to the end.
+            PublishingService.Instance.WatchedToTheEnd = false;
+            player.Run("tap ShopStarsBuy0Button");
+            Assert.Equal(9, rm.Stars);
+            PublishingService.Instance.WatchedToTheEnd = true;
+            player.Run("tap ShopStarsBuy0Button");
+            Assert.Equal(34, rm.Stars);
         }
 
         [Fact]
@@ -227,9 +238,15 @@ namespace Lines2K.Tests
             keys.AddRange((List<string>)typeof(ScorePanel).GetField("_addScoreStrings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player.Scene.ScorePanel));
             Assert.Equal(new string[0], keys.Distinct().Where(k => !en.ContainsKey(k) || !ru.ContainsKey(k)));
 
+            // A TextMesh named with the big-text marker is localized and upper-cased too.
+            var mesh = new GameObject("SBText Skins").AddComponent<TextMesh>();
+            var meshes = typeof(LocalizationManager).GetField("_textMeshGameObjects", BindingFlags.NonPublic | BindingFlags.Instance);
+            meshes.SetValue(player.Scene.Localization, new[] { mesh });
+
             AssertTexts(texts, en);
             player.Do("tap SettingsButton", "wait 1", "tap SettingsLanguageButton", "wait 1");
             AssertTexts(texts, ru);
+            Assert.Equal(ru["Skins"].ToUpper(), mesh.text);
         }
 
         private static void AssertTexts(List<Text> texts, Dictionary<string, string> language)

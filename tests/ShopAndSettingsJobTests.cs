@@ -42,6 +42,14 @@ namespace Lines2K.Tests
             SetBoard(player, (x, y) => x < 2 && y == 0 ? 256 : 2 << (x + 2 * y) % 5);
             Assert.DoesNotContain("Color for 512", player.Logged("drag 0,0 1,0", "wait 2"));
             Assert.Equal(player.Scene.GameSkins.GetColorForNumber(512, 1), Item(player, 1, 0).transform.Find("Graphic/Round").GetComponent<SpriteRenderer>().color);
+
+            // With every skin owned, the random skin takes no stars.
+            player.Do("key Escape", "wait 1", "tap PauseMenuButton", "wait 1", "tap MenuSkinsCarouselButton", "wait 1");
+            ResourceManager.Instance.Stars = 150;
+            for (var id = 0; id < player.Scene.GameSkins.GetSkinsList.Count; id++) PlayerPrefs.SetInt("Skin_" + id, 1);
+            var log = player.Logged("tap UIShopRandomButton", "wait 1", "tap UIShopGetRandomButton", "wait 1");
+            Assert.DoesNotContain("Exception", log);
+            Assert.Equal(150, ResourceManager.Instance.Stars);
         }
 
         [Fact]
@@ -186,8 +194,10 @@ namespace Lines2K.Tests
             player.Run("tap DeveloperTapArea");
             Assert.True(panel.activeSelf);
             var before = Numbers(player);
+            Item(player, 2, 2).Star = true;
             player.Do("tap DeveloperDoublesButton", "wait 1");
             Assert.Equal(before.Select(n => n * 2), Numbers(player));
+            Assert.True(Item(player, 2, 2).Star);
             player.Run("tap DeveloperHideButton");
             Assert.False(panel.activeSelf);
         }

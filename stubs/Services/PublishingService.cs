@@ -1,6 +1,6 @@
 // Stand-in for the publisher's ad service (PublishingService), written from the game's calls:
-// a rewarded video is always ready and always watched to the end, an interstitial (scene
-// transition) finishes at once, and music is muted around the video. Each call logs one line.
+// a rewarded video is always ready and watched to the end unless a test's own call says it
+// was skipped, an interstitial (scene transition) finishes at once, and music is muted around the video. Each call logs one line.
 using System;
 using UnityEngine;
 
@@ -32,13 +32,16 @@ namespace net.priririx.lines2k
             return true;
         }
 
-        /// <summary>Plays the rewarded video: music off, video watched, music on, then the callback.</summary>
+        /// <summary>Whether the next videos are watched to the end; only a test sets it false.</summary>
+        public bool WatchedToTheEnd { get; set; } = true;
+
+        /// <summary>Plays the rewarded video: music off, video watched or skipped, music on, then the callback.</summary>
         public void ShowRewardedVideo(Action<bool> callback)
         {
-            Debug.Log("PublishingService: ShowRewardedVideo (watched to the end)");
+            Debug.Log("PublishingService: ShowRewardedVideo (" + (WatchedToTheEnd ? "watched to the end" : "skipped") + ")");
             OnDisableMusic?.Invoke();
             OnEnableMusic?.Invoke();
-            callback?.Invoke(true);
+            callback?.Invoke(WatchedToTheEnd);
         }
 
         /// <summary>Shows an interstitial between scenes; it closes at once.</summary>

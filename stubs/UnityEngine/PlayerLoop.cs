@@ -53,7 +53,7 @@ namespace UnityEngine
         }
 
         /// <summary>One frame: Time advances by deltaTime (scaled by Time.timeScale for game time), then
-        /// pending Start, FixedUpdate, Update, coroutines and Invoke, OnLateTick, LateUpdate,
+        /// pending Start, Update, coroutines and Invoke, OnLateTick, LateUpdate,
         /// WaitForEndOfFrame coroutines, due Destroy calls; then the input of this frame is cleared.</summary>
         public static void RunFrame(float deltaTime)
         {
@@ -74,7 +74,6 @@ namespace UnityEngine
                         Call(b, "Start");
                     }
                 }
-                CallOnStarted("FixedUpdate");
                 CallOnStarted("Update");
                 Coroutines.ResumeAll(false);
                 Coroutines.RunInvokes();

@@ -76,8 +76,7 @@ namespace Synonia.Data
         {
             foreach (var text in _textGameObjects)
             {
-                // An "SBText" name contains "SText" as well, so the longer marker must be removed
-                // first to leave a clean key.
+                // The marker that the name holds is removed to leave a clean key.
                 var key = text.gameObject.name.Replace(text.gameObject.name.Contains(_smartBigText) ? _smartBigText : _smartText,
                     string.Empty);
 
@@ -100,11 +99,10 @@ namespace Synonia.Data
 
             foreach (var text in _textMeshGameObjects)
             {
-                // An "SBText" name also contains "SText", so it passes this check. However, only
-                // "SText" is replaced below, which leaves the key with a leading "B".
-                if (text.gameObject.name.Contains(_smartText))
+                if (text.gameObject.name.Contains(_smartText) || text.gameObject.name.Contains(_smartBigText))
                 {
-                    var key = text.gameObject.name.Replace(_smartText, string.Empty);
+                    var key = text.gameObject.name.Replace(text.gameObject.name.Contains(_smartBigText) ? _smartBigText : _smartText,
+                        string.Empty);
 
                     key = key.Replace(" ", string.Empty);
 

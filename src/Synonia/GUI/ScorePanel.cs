@@ -124,7 +124,7 @@ namespace Synonia.GUI
 
         /// <summary>
         /// Runs on every take and place. It skips repeated scores for the same chain, except a
-        /// count of 1, which always updates the preview colour.
+        /// count of 1, which always updates the preview.
         /// </summary>
         private void AddScoreInformation(GameObject griditemgameobject, int count)
         {
@@ -144,6 +144,7 @@ namespace Synonia.GUI
                 nextScoreText.color = _gameSkins.GetComponent<GameSkins>().GetBackgroundColorForNumber(griditemgameobject.GetComponent<GridItem>().Number);
             }
 
+            nextScoreText.text = score.ToString();
             _lastScore = score;
             _lastCount = count;
         }

@@ -104,10 +104,12 @@ namespace Assets.Scripts.Synonia
 
 		void Update()
 		{
+#if UNITY_EDITOR
 			if(Input.GetKeyDown(KeyCode.A))
 			{
 				GameOver();
 			}
+#endif
 		}
 
 		public void StartGameWork(bool fast)
@@ -202,6 +204,8 @@ namespace Assets.Scripts.Synonia
 
 			int width = Screen.width;
 			int height = Screen.height;
+			if (CurrTextureScreenshot != null)
+				Destroy(CurrTextureScreenshot);
 			CurrTextureScreenshot = new Texture2D(width, height, TextureFormat.RGB24, false);
 			CurrTextureScreenshot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 			CurrTextureScreenshot.Apply();

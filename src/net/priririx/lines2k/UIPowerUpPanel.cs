@@ -269,7 +269,7 @@ namespace net.priririx.lines2k
       }
       else
       {
-        x2Btn.image.color = availableBtnColor;
+        x2Btn.image.color = notAvailableBtnColor;
       }
 
       if (resourceManager.Stars - resourceManager.HammerPowerUp.Cost >= 0)
@@ -278,7 +278,7 @@ namespace net.priririx.lines2k
       }
       else
       {
-        hammerBtn.image.color = availableBtnColor;
+        hammerBtn.image.color = notAvailableBtnColor;
       }
 
       if (resourceManager.Stars - resourceManager.ShufflePowerUp.Cost >= 0)
@@ -287,7 +287,7 @@ namespace net.priririx.lines2k
       }
       else
       {
-        shuffleBtn.image.color = availableBtnColor;
+        shuffleBtn.image.color = notAvailableBtnColor;
       }
     }
 

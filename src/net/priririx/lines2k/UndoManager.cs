@@ -67,6 +67,7 @@ namespace net.priririx.lines2k
             // and a missing count gives the full 3 steps.
             lastUse = Convert.ToDouble(PlayerPrefs.GetString(KeyTimeUseLastUndo, "0"));
             count = PlayerPrefs.GetInt(KeyCountUndo, 3);
+            totalCountUsed = PlayerPrefs.GetInt(KeyTotalCountUsed, 0);
 
             // An exhausted count whose wait ran out while the app was closed refills on start.
             if(Helpers.GetCurrentUnixTimestamp() - lastUse > respawnUndo && count == 0)

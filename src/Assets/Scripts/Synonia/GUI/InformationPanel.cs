@@ -62,7 +62,7 @@ namespace Assets.Scripts.Synonia.GUI
             yield return new WaitForSeconds(delay);
             //Hide and kill gmaeObject
             Hide(infGameObject);
-            TrashMan.despawnAfterDelay(infGameObject, 0.3f);
+            TrashMan.despawnAfterDelay(infGameObject, 0.5f);
         }
 
         private void Hide(GameObject infGameObject)

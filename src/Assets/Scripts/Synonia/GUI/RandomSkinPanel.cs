@@ -46,6 +46,7 @@ namespace Assets.Scripts.Synonia.GUI
         private float _deltaToChangeText = 0.1f;
         private float _deltaTimeToChangeText;
         private int _openSkinId;
+        private Sequence _getButtonSequence;
 
         /// <summary>
         /// Every activation spends stars and unlocks a skin, so re-enabling the panel unlocks
@@ -80,8 +81,11 @@ namespace Assets.Scripts.Synonia.GUI
             _getButtonGameObject.GetComponent<RectTransform>().localScale = Vector3.zero;
             StartCoroutine(ZoomPlusAfterDelay(_getButtonGameObject.GetComponent<RectTransform>(), 1f * _animationSpeed));
 
-            // Loops forever, bobbing the Get button between y 100 and 105.
-            DOTween.Sequence()
+            // Loops forever, bobbing the Get button between y 100 and 105, until the next opening
+            // kills it.
+            if (_getButtonSequence != null)
+                _getButtonSequence.Kill();
+            _getButtonSequence = DOTween.Sequence()
                 .PrependInterval(0.5f)
                 .Append(_getButtonGameObject.GetComponent<RectTransform>().DOAnchorPosY(100, 0.1f))
                 .Append(_getButtonGameObject.GetComponent<RectTransform>().DOAnchorPosY(105, 0.3f))

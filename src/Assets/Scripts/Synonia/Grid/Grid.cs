@@ -698,7 +698,7 @@ namespace Assets.Scripts.Synonia.Grid {
 			// The newest state is always at index 0, and the list is capped at five entries.
 			gridStates.Insert(0, state);
 			if ( gridStates.Count > 5 )
-				gridStates.RemoveRange(4, gridStates.Count - 5);
+				gridStates.RemoveRange(5, gridStates.Count - 5);
 		}
 
 		private Dictionary<string, int> GetCurrentGridState() {
@@ -810,13 +810,14 @@ namespace Assets.Scripts.Synonia.Grid {
         //метод powerUp DotsDoubles
         public void DoublesDots()
         {
-            // Every stored value of the current board is doubled, and the board is rebuilt from
-            // the result.
+            // Every tile number of the current board is doubled, its star flag kept, and the board
+            // is rebuilt from the result.
             var field = GridItemsToDictionary(GridItemsGameObjects);
             var keys = new List<string>(field.Keys);
             foreach (var key in keys)
             {
-                field[key] = field[key] * 2;
+                if (!key.StartsWith("DeskStar"))
+                    field[key] = field[key] * 2;
             }
 
             ClearField();

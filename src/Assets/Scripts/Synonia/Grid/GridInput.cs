@@ -30,7 +30,7 @@ namespace Assets.Scripts.Synonia.Grid
         [SerializeField] private GameObject _gridLineGameObject;
 
         /// <summary>
-        /// Merged value for the current chain. FixedUpdate and PlaceAllItems both recompute it
+        /// Merged value for the current chain. Update and PlaceAllItems both recompute it
         /// whenever the chain changes.
         /// </summary>
         [SerializeField] private int _nextNumber;
@@ -280,7 +280,7 @@ namespace Assets.Scripts.Synonia.Grid
             }
         }
 
-        void FixedUpdate()
+        void Update()
         {
             // The lines group renderer draws only the trail from the last tile to the pointer.
             // Completed segments are its child objects.
@@ -319,7 +319,7 @@ namespace Assets.Scripts.Synonia.Grid
             if (_takenGameObjectsList.Count != 0)
             {
                 // The merged value is recomputed only when the chain length changes, not on every
-                // physics step.
+                // frame.
                 if (_lastTakenItemsCount != _takenGameObjectsList.Count)
                 {
                     // Value is the first tile's number times the chain length. Only the first

@@ -510,9 +510,8 @@ namespace Assets.Scripts.Synonia.Grid
                 return false;
             }
 
-            // gridItem is the component of the same object, so this distance is always 0 and the
-            // early return is never taken.
-            if (Vector2.Distance(gridItem.transform.position, gridItemGameObject.transform.position) < 4)
+            // Tiles closer than 4 world units to this one never count either.
+            if (Vector2.Distance(transform.position, gridItemGameObject.transform.position) < 4)
             {
                 return false;
             }

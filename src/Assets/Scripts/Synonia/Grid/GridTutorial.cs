@@ -158,9 +158,11 @@ namespace Assets.Scripts.Synonia.Grid
                 }
             }
 
-            // The forbidden cell is checked only on exactly the configured move number.
+            // The forbidden cell is checked only on exactly the configured move number, and only
+            // when it holds a tile.
             if (_cantBe.Move == _currentMove) {
-                if (GetComponent<Grid>().GridItemsGameObjects[(int)_cantBe.Position.x, (int)_cantBe.Position.y].GetComponent<GridItem>().Number == _cantBe.Number) {
+                if (GetComponent<Grid>().GridItemsGameObjects[(int)_cantBe.Position.x, (int)_cantBe.Position.y] != null
+                    && GetComponent<Grid>().GridItemsGameObjects[(int)_cantBe.Position.x, (int)_cantBe.Position.y].GetComponent<GridItem>().Number == _cantBe.Number) {
                     cantBe = true;
                 }
             }

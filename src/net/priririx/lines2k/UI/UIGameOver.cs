@@ -79,6 +79,8 @@ namespace net.priririx.lines2k.UI
 
             if (GameManager.CurrTextureScreenshot != null)
             {
+                if (screenshotSprite != null)
+                    Destroy(screenshotSprite);
                 screenshotSprite = Sprite.Create(GameManager.CurrTextureScreenshot, Rect.MinMaxRect(0f, 0f, GameManager.CurrTextureScreenshot.width, GameManager.CurrTextureScreenshot.height), new Vector2(0.5f, 0.5f));
                 screenshotImage.sprite = screenshotSprite;
                 float rat = (GameManager.CurrTextureScreenshot.width * 262f) / (GameManager.CurrTextureScreenshot.height);
@@ -182,8 +184,7 @@ namespace net.priririx.lines2k.UI
             AndroidJavaClass videoActivityContext = new AndroidJavaClass("com.puzzles.game2244.Twodots");
             videoActivityContext.CallStatic("onShowVideo");
 #endif
-            ResourceManager.Instance.Stars = ResourceManager.Instance.Stars + 25;
-            UpdateStoreBtn();
+            PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
         }
 
         private void OnRewardedVideoComplete(Boolean isComplete)

@@ -209,8 +209,9 @@ namespace net.priririx.lines2k.UI
             sq.Append(rndSkinWindow.DOScale(1, 0.1f));
             sq.Insert(0, bgRndSkinImage.DOFade(0.7f, 0.4f));
 
-            // Loops forever; only the hide callback kills it, so opening twice without hiding
-            // leaves the first loop running.
+            // Loops forever; the hide callback or the next opening kills it.
+            if (sqRndSkinGift != null)
+                sqRndSkinGift.Kill();
             sqRndSkinGift = DOTween.Sequence()
                 .PrependInterval(0.5f)
                 .Append(rndSkinGiftRectTr.DOAnchorPosY(-44, 0.1f))
@@ -239,13 +240,13 @@ namespace net.priririx.lines2k.UI
 
         public void ClickGetRndSkin()
         {
-            // Not enough stars does nothing here, with no popup unlike BuyCurrentSkin.
-            if ((ResourceManager.Instance.Stars - 100) >= 0)
+            // Not enough stars, or no closed skin left, does nothing here, with no popup unlike
+            // BuyCurrentSkin.
+            if ((ResourceManager.Instance.Stars - 100) >= 0 && gameSkins.GenerateClosedSkinsList().Count > 0)
             {
                 HideRndSkinWindow();
                 ResourceManager.Instance.Stars -= 100;
-                // Picks only from closed skins; with none closed, Random.Range(0, 0) returns 0 and
-                // indexing the empty list throws.
+                // Picks only from closed skins.
                 int rndId = GenerateOpendSkinId();
                 string key = "Skin_" + rndId;
                 

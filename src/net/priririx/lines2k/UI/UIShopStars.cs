@@ -49,8 +49,7 @@ namespace net.priririx.lines2k.UI
 
         /// <summary>
         /// All five ids behave the same. Offline, a plain ad is shown with no reward. Online, a
-        /// video is shown and 25 stars are added right after the call, without waiting for a
-        /// completion callback.
+        /// video is shown and 25 stars are added when it completes.
         /// </summary>
         public void ClickBuyStars(int id)
         {
@@ -68,8 +67,8 @@ namespace net.priririx.lines2k.UI
                     {
                         AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
                         _javaInstant.CallStatic("onShowVideo");
-                        // Granted right after the native call returns.
-                        ResourceManager.Instance.Stars += 25;
+                        // Granted only once the video is watched to the end.
+                        PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 1:
@@ -82,7 +81,7 @@ namespace net.priririx.lines2k.UI
                     {
                         AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
                         _javaInstant.CallStatic("onShowVideo");
-                        ResourceManager.Instance.Stars += 25;
+                        PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 2:
@@ -95,7 +94,7 @@ namespace net.priririx.lines2k.UI
                     {
                         AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
                         _javaInstant.CallStatic("onShowVideo");
-                        ResourceManager.Instance.Stars += 25;
+                        PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 3:
@@ -108,7 +107,7 @@ namespace net.priririx.lines2k.UI
                     {
                         AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
                         _javaInstant.CallStatic("onShowVideo");
-                        ResourceManager.Instance.Stars += 25;
+                        PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 4:
@@ -121,7 +120,7 @@ namespace net.priririx.lines2k.UI
                     {
                         AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
                         _javaInstant.CallStatic("onShowVideo");
-                        ResourceManager.Instance.Stars += 25;
+                        PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
             }
