@@ -1,6 +1,7 @@
 // Stand-in for the publisher's ad service (PublishingService), written from the game's calls:
 // a rewarded video is always ready and watched to the end unless a test's own call says it
-// was skipped, an interstitial (scene transition) finishes at once, and music is muted around the video. Each call logs one line.
+// was skipped, an interstitial (scene transition) finishes at once, and music is muted around
+// the video. Each call logs one line.
 using System;
 using UnityEngine;
 
