@@ -164,7 +164,7 @@ namespace Assets.Scripts.Synonia.Grid {
 			_gridItemsGameObjects = new GameObject[(int)_sizeVector2.x, (int)_sizeVector2.y];
 			for ( int i = 0; i < _sizeVector2.x; i++ ) {
 				for ( int j = 0; j < _sizeVector2.y; j++ ) {
-					_gridItemsGameObjects[i, j] = (GameObject)Instantiate(_gridItemGameObject, _gridItemsPositionsVector2[i, j],
+					_gridItemsGameObjects[i, j] = Instantiate(_gridItemGameObject, _gridItemsPositionsVector2[i, j],
 						Quaternion.identity);
 					_gridItemsGameObjects[i, j].GetComponent<GridItem>().GridEvents = this;
 					_gridItemsGameObjects[i, j].GetComponent<GridItem>().GridInputEvents = GetComponent<GridInput>();
@@ -178,7 +178,7 @@ namespace Assets.Scripts.Synonia.Grid {
 					_gridItemsGameObjects[i, j].transform.SetParent(_gridItemsGroupGameObject.transform);
 					_gridItemsGameObjects[i, j].GetComponent<GridItem>().GenerateRandomRoundColor();
 					_gridItemsGameObjects[i, j].GetComponent<GridItem>().Number = 0;
-					_gridItemsGameObjects[i, j].gameObject.SetActive(false);
+					_gridItemsGameObjects[i, j].SetActive(false);
 				}
 			}
 		}
@@ -238,7 +238,7 @@ namespace Assets.Scripts.Synonia.Grid {
             ClearField();
 
             gridStates = new List<Dictionary<string, int>>();
-            var tweenerCore = DOVirtual.DelayedCall(0.3f, GenerateStartFieldCallback);
+            DOVirtual.DelayedCall(0.3f, GenerateStartFieldCallback);
         }
 
         public void RevertToPrevState()
@@ -251,7 +251,7 @@ namespace Assets.Scripts.Synonia.Grid {
             var currentGridState = GetCurrentGridState();
             var prevGridState = GetPrevGridState();
 
-            CreateFieldFromDictionary(GetPrevGridState());
+            CreateFieldFromDictionary(prevGridState);
             // Both the current and previous entries are removed, and GridStateSave then inserts
             // the rebuilt board. The result is one entry fewer, with the previous state on top.
             gridStates.Remove(currentGridState);
@@ -307,10 +307,10 @@ namespace Assets.Scripts.Synonia.Grid {
 			if ( isUse ) {
 				for ( var i = 0; i < GridItemsGameObjects.GetLength(0); i++ ) {
 					for ( var j = 0; j < GridItemsGameObjects.GetLength(1); j++ ) {
-						var grid = GridItemsGameObjects[i, j].GetComponent<GridItem>();
+						var gridItem = GridItemsGameObjects[i, j].GetComponent<GridItem>();
 
-						if ( grid.Number >= gridMatch.CurrMaxElement ) {
-							grid.SetAvailableToX2PowerUp(false);
+						if ( gridItem.Number >= gridMatch.CurrMaxElement ) {
+							gridItem.SetAvailableToX2PowerUp(false);
 						}
 					}
 				}
@@ -318,9 +318,9 @@ namespace Assets.Scripts.Synonia.Grid {
 			else {
 				for ( var i = 0; i < GridItemsGameObjects.GetLength(0); i++ ) {
 					for ( var j = 0; j < GridItemsGameObjects.GetLength(1); j++ ) {
-						var grid = GridItemsGameObjects[i, j].GetComponent<GridItem>();
+						var gridItem = GridItemsGameObjects[i, j].GetComponent<GridItem>();
 
-						grid.SetAvailableToX2PowerUp(true);
+						gridItem.SetAvailableToX2PowerUp(true);
 					}
 				}
 			}
@@ -341,8 +341,7 @@ namespace Assets.Scripts.Synonia.Grid {
 		//Обновить поле игры (отрисовать его заново)
 		public void RefreshField() {
 			ClearField();
-			var gridValues = GetCurrentGridState();
-			CreateFieldFromDictionary(gridValues);
+			CreateFieldFromDictionary(GetCurrentGridState());
 		}
 
 		public void ClearField() {
@@ -360,22 +359,22 @@ namespace Assets.Scripts.Synonia.Grid {
 		}
 
 		//Удалить объект из метода Remove
-		public void RemoveItem(GameObject takenGameObjects, GameObject removeToGameObject) {
-			OnRemoveItem(takenGameObjects, removeToGameObject);
+		public void RemoveItem(GameObject takenGameObject, GameObject removeToGameObject) {
+			OnRemoveItem(takenGameObject, removeToGameObject);
 
 			// The slot is freed at once while the object lingers for 0.3 seconds, so the removal
 			// animation can play while the grid logic already sees a gap.
-			TrashMan.despawnAfterDelay(takenGameObjects, 0.3f);
-			GridItemsGameObjects[(int)(takenGameObjects.GetComponent<GridItem>().GridPositionIntVector2.x), (int)(takenGameObjects
-				.GetComponent<GridItem>().GridPositionIntVector2.y)] = null;
+			TrashMan.despawnAfterDelay(takenGameObject, 0.3f);
+			GridItemsGameObjects[takenGameObject.GetComponent<GridItem>().GridPositionIntVector2.x, takenGameObject
+				.GetComponent<GridItem>().GridPositionIntVector2.y] = null;
 		}
 
 		//Удалить объект без действия
 		public void RemoveItem(GameObject removeGameObject) {
 			OnRemoveItem(removeGameObject, null);
 			TrashMan.despawnAfterDelay(removeGameObject, 0.3f);
-			GridItemsGameObjects[(int)(removeGameObject.GetComponent<GridItem>().GridPositionIntVector2.x), (int)(removeGameObject
-				.GetComponent<GridItem>().GridPositionIntVector2.y)] = null;
+			GridItemsGameObjects[removeGameObject.GetComponent<GridItem>().GridPositionIntVector2.x, removeGameObject
+				.GetComponent<GridItem>().GridPositionIntVector2.y] = null;
 		}
 
 		//Обрабатывает все колонки для поиска элементов, которым нужно опуститься вниз
@@ -469,20 +468,20 @@ namespace Assets.Scripts.Synonia.Grid {
 
 		//Дебаг, собирает текущее состояние колонки в строку
 		private void DebugDrawAllColumn(int x) {
-			var allColumnsToString = string.Empty;
+			var columnToString = string.Empty;
 			for ( var i = 0; i <= GridItemsGameObjects.GetLength(1) - 1; i++ ) {
 				if ( _gridItemsGameObjects[x, i] != null ) {
-					allColumnsToString += _gridItemsGameObjects[x, i].GetComponent<GridItem>().Number.ToString();
+					columnToString += _gridItemsGameObjects[x, i].GetComponent<GridItem>().Number.ToString();
 				}
 				else {
-					allColumnsToString += "0";
+					columnToString += "0";
 				}
 			}
 		}
 
 		//Получить расстояние для спускания конкретного объекта вниз
-		private int GetGridItemGroundDelta(GameObject gridItemsGameObject) {
-			var gridItem = gridItemsGameObject.GetComponent<GridItem>();
+		private int GetGridItemGroundDelta(GameObject gridItemGameObject) {
+			var gridItem = gridItemGameObject.GetComponent<GridItem>();
 			int x = gridItem.GridPositionIntVector2.x;
 
 			if ( gridItem.GridPositionIntVector2.y == 0 )
@@ -546,9 +545,9 @@ namespace Assets.Scripts.Synonia.Grid {
 
 		//Проверка поля на gameOver
 		public bool CheckGameOver() {
-			var isMatch = false;
+			var isGameOver = false;
 			var allPoints = 0;
-			var allPointsMatch = 0;
+			var allPointsMismatch = 0;
 			if ( _gameOverDebug ) {
 				return true;
 			}
@@ -566,7 +565,7 @@ namespace Assets.Scripts.Synonia.Grid {
 							return false;
 						if ( _gridItemsGameObjects[i - 1, j].GetComponent<GridItem>().Number !=
 							 _gridItemsGameObjects[i, j].GetComponent<GridItem>().Number ) {
-							allPointsMatch++;
+							allPointsMismatch++;
 						}
 					}
 
@@ -576,7 +575,7 @@ namespace Assets.Scripts.Synonia.Grid {
 							return false;
 						if ( _gridItemsGameObjects[i, j - 1].GetComponent<GridItem>().Number !=
 							 _gridItemsGameObjects[i, j].GetComponent<GridItem>().Number ) {
-							allPointsMatch++;
+							allPointsMismatch++;
 						}
 					}
 
@@ -586,7 +585,7 @@ namespace Assets.Scripts.Synonia.Grid {
 							return false;
 						if ( _gridItemsGameObjects[i + 1, j].GetComponent<GridItem>().Number !=
 							 _gridItemsGameObjects[i, j].GetComponent<GridItem>().Number ) {
-							allPointsMatch++;
+							allPointsMismatch++;
 						}
 					}
 
@@ -596,17 +595,17 @@ namespace Assets.Scripts.Synonia.Grid {
 							return false;
 						if ( _gridItemsGameObjects[i, j + 1].GetComponent<GridItem>().Number !=
 							 _gridItemsGameObjects[i, j].GetComponent<GridItem>().Number ) {
-							allPointsMatch++;
+							allPointsMismatch++;
 						}
 					}
 
-					// isMatch is recomputed from running totals, so after the last cell it
+					// isGameOver is recomputed from running totals, so after the last cell it
 					// reflects the entire board.
-					isMatch = (allPointsMatch == allPoints);
+					isGameOver = (allPointsMismatch == allPoints);
 				}
 			}
 
-			return isMatch;
+			return isGameOver;
 		}
         //подсчёт количества путей для показа подсказок powerUp
 		private int GetCountPaths() {
@@ -685,9 +684,9 @@ namespace Assets.Scripts.Synonia.Grid {
 			}
 		}
 
-		private string GridStateToString(Dictionary<string, int> grid) {
+		private string GridStateToString(Dictionary<string, int> gridState) {
 			var state = new StringBuilder();
-			foreach ( var point in grid ) {
+			foreach ( var point in gridState ) {
 				state.Append(point.Key + "|" + point.Value + ";");
 			}
 
@@ -716,19 +715,19 @@ namespace Assets.Scripts.Synonia.Grid {
 		}
 
 		private Dictionary<string, int> GridItemsToDictionary(GameObject[,] items) {
-			var gridComponent = new Dictionary<string, int>();
+			var gridState = new Dictionary<string, int>();
 			for ( int i = 0; i < items.GetLength(0); i++ ) {
 				for ( int j = 0; j < items.GetLength(1); j++ ) {
 					if ( (items[i, j] != null) && (items[i, j].GetComponent<GridItem>().Number != 0) ) {
 						// Only non-zero tiles are stored, each with a number key and a star key of
 						// 1 or 0. Empty cells have no keys.
-						gridComponent.Add("Desk" + i + "_" + j, items[i, j].GetComponent<GridItem>().Number);
-						gridComponent.Add("DeskStar" + i + "_" + j, items[i, j].GetComponent<GridItem>().Star ? 1 : 0);
+						gridState.Add("Desk" + i + "_" + j, items[i, j].GetComponent<GridItem>().Number);
+						gridState.Add("DeskStar" + i + "_" + j, items[i, j].GetComponent<GridItem>().Star ? 1 : 0);
 					}
 				}
 			}
 
-			return gridComponent;
+			return gridState;
 		}
 
 		private void Save() {
@@ -781,19 +780,19 @@ namespace Assets.Scripts.Synonia.Grid {
 				for ( var j = 0; j < GridItemsGameObjects.GetLength(1); j++ ) {
 					// Only null slots are filled. Occupied slots keep their tile and just log.
 					if ( GridItemsGameObjects[i, j] == null ) {
-						var key1 = "Desk" + i + "_" + j;
+						var numberKey = "Desk" + i + "_" + j;
 
-						var key2 = "DeskStar" + i + "_" + j;
+						var starKey = "DeskStar" + i + "_" + j;
 						// A cell with no key, or a stored zero, gets a freshly spawned number
 						// instead.
 						var number = GetComponent<GridSpawner>().GenerateNextNumber();
 						var star = false;
-						if ( gridValues.ContainsKey(key1) ) {
-							number = gridValues[key1];
+						if ( gridValues.ContainsKey(numberKey) ) {
+							number = gridValues[numberKey];
 						}
 
-						if ( gridValues.ContainsKey(key2) ) {
-							star = (gridValues[key2] == 1);
+						if ( gridValues.ContainsKey(starKey) ) {
+							star = (gridValues[starKey] == 1);
 						}
 
 						if ( number == 0 )

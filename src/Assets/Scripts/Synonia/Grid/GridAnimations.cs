@@ -55,15 +55,15 @@ namespace Assets.Scripts.Synonia.Grid {
         /// duration sets scale 1 straight away, since a pooled object may come back still scaled.
         /// resetItem is not read.
         /// </summary>
-        GameObject CreateAnimationCopyOfGridItemGameObject(GameObject fadetogameobject, bool resetItem) {
+        GameObject CreateAnimationCopyOfGridItemGameObject(GameObject gridItemGameObject, bool resetItem) {
             var gridItemAnimationGameObject = _gridPool.GetFromPool();
-            gridItemAnimationGameObject.transform.position = fadetogameobject.transform.position;
+            gridItemAnimationGameObject.transform.position = gridItemGameObject.transform.position;
             gridItemAnimationGameObject.transform.DOScale(1, 0);
             gridItemAnimationGameObject
                 .GetComponent<GridItemAnimation>()
                 .RoundGameObject
                 .GetComponent<SpriteRenderer>()
-                .color = fadetogameobject
+                .color = gridItemGameObject
                     .GetComponent<GridItem>()
                     .RoundGameObject
                     .GetComponent<SpriteRenderer>()
@@ -72,7 +72,7 @@ namespace Assets.Scripts.Synonia.Grid {
                 .GetComponent<GridItemAnimation>()
                 .RoundGameObject
                 .GetComponent<SpriteRenderer>()
-                .sprite = fadetogameobject
+                .sprite = gridItemGameObject
                     .GetComponent<GridItem>()
                     .RoundGameObject
                     .GetComponent<SpriteRenderer>()
@@ -81,12 +81,12 @@ namespace Assets.Scripts.Synonia.Grid {
                 .GetComponent<GridItemAnimation>()
                 .NumberGameObject
                 .GetComponent<TextMesh>()
-                .color = fadetogameobject.GetComponent<GridItem>().NumberGameObject.GetComponent<TextMesh>().color;
+                .color = gridItemGameObject.GetComponent<GridItem>().NumberGameObject.GetComponent<TextMesh>().color;
 
             gridItemAnimationGameObject.GetComponent<GridItemAnimation>().Number =
-                fadetogameobject.GetComponent<GridItem>().Number;
+                gridItemGameObject.GetComponent<GridItem>().Number;
             gridItemAnimationGameObject.GetComponent<GridItemAnimation>().Star =
-                fadetogameobject.GetComponent<GridItem>().Star;
+                gridItemGameObject.GetComponent<GridItem>().Star;
 
             return gridItemAnimationGameObject;
         }
@@ -108,16 +108,16 @@ namespace Assets.Scripts.Synonia.Grid {
             }
         }
 
-        GameObject CreateRoundCopyOfGridItemGameObject(GameObject fadetogameobject) {
+        GameObject CreateRoundCopyOfGridItemGameObject(GameObject roundGameObject) {
             // The ring comes from the TrashMan pool at the source's position, with scale reset to
             // 1 and colour copied from the source's SpriteRenderer. The source must carry a
             // SpriteRenderer.
             var griditemRoundGameObject = TrashMan.spawn(_griditemRoundGameObject,
-                fadetogameobject.transform.position,
+                roundGameObject.transform.position,
                 Quaternion.identity);
             griditemRoundGameObject.transform.DOScale(1, 0);
             griditemRoundGameObject.GetComponent<SpriteRenderer>().color =
-                fadetogameobject.GetComponent<SpriteRenderer>().color;
+                roundGameObject.GetComponent<SpriteRenderer>().color;
 
             return griditemRoundGameObject;
         }
@@ -138,7 +138,6 @@ namespace Assets.Scripts.Synonia.Grid {
                     fadeToGameObject.GetComponent<GridItem>().GridPositionIntVector2.x,
                     fadeToGameObject.GetComponent<GridItem>().GridPositionIntVector2.y
                 ];
-            var fromY = fadeToGameObject.GetComponent<GridItem>().GridPositionIntVector2.y;
             // The tile waits one step per row that was already there below it, plus 0.01 s so the
             // 0.01 s scale-up from zero finishes first. With speed 0.3 and beforeY 2, it waits
             // 0.61 s, then falls for 0.3 * deltaY seconds.
@@ -146,11 +145,11 @@ namespace Assets.Scripts.Synonia.Grid {
             float speedTime = (_gridItemSpeed * deltaY);
 
             DOVirtual.DelayedCall(waitTime, () => {
-                FadeItemToSpawnCallback(fadeToGameObject, moveToPositionVector2, speedTime);
+                FadeItemFromSpawnCallback(fadeToGameObject, moveToPositionVector2, speedTime);
             });
         }
 
-        void FadeItemToSpawnCallback(GameObject fadeToGameObject, Vector2 moveToPositionVector2, float speedTime) {
+        void FadeItemFromSpawnCallback(GameObject fadeToGameObject, Vector2 moveToPositionVector2, float speedTime) {
             fadeToGameObject.SetActive(true);
             fadeToGameObject.transform.DOMove(moveToPositionVector2, speedTime);
         }

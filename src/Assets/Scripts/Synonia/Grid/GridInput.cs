@@ -85,7 +85,7 @@ namespace Assets.Scripts.Synonia.Grid
 	    {
 	        if (_takenGameObjectsList.Count >= 1)
 	        {
-	            return _takenGameObjectsList[_takenGameObjectsList.Count - 1].gameObject;
+	            return _takenGameObjectsList[_takenGameObjectsList.Count - 1];
 	        }
 	        else return null;
 	    }
@@ -93,7 +93,7 @@ namespace Assets.Scripts.Synonia.Grid
 	    {
 	        if (_takenGameObjectsList.Count != 0)
 	        {
-	            return _takenGameObjectsList[0].gameObject;
+	            return _takenGameObjectsList[0];
 	        }
 	        else return null;
 	    }
@@ -116,7 +116,7 @@ namespace Assets.Scripts.Synonia.Grid
         {
             if (_takenGameObjectsList.Count >= 2)
             {
-                return _takenGameObjectsList[_takenGameObjectsList.Count - 2].gameObject;
+                return _takenGameObjectsList[_takenGameObjectsList.Count - 2];
             }
             else return null;
         }
@@ -134,12 +134,10 @@ namespace Assets.Scripts.Synonia.Grid
             // differs by at most 1 and the other by 0. A diagonal neighbour does not close it.
             if (lenght >= 4 && index == 0)
             {
-                GameObject lastpalsed = _takenGameObjectsList[_takenGameObjectsList.Count - 1];
-
-                GridItem lastplaced = lastpalsed.GetComponent<GridItem>();
+                GridItem lastTaken = _takenGameObjectsList[_takenGameObjectsList.Count - 1].GetComponent<GridItem>();
                 GridItem current = gridGameObject.GetComponent<GridItem>();
-                if (Mathf.Abs(lastplaced.GridPositionIntVector2.x - current.GridPositionIntVector2.x) <= 1 && Mathf.Abs(lastplaced.GridPositionIntVector2.y - current.GridPositionIntVector2.y) == 0
-                    || Mathf.Abs(lastplaced.GridPositionIntVector2.x - current.GridPositionIntVector2.x) == 0 && Mathf.Abs(lastplaced.GridPositionIntVector2.y - current.GridPositionIntVector2.y) <= 1)
+                if (Mathf.Abs(lastTaken.GridPositionIntVector2.x - current.GridPositionIntVector2.x) <= 1 && Mathf.Abs(lastTaken.GridPositionIntVector2.y - current.GridPositionIntVector2.y) == 0
+                    || Mathf.Abs(lastTaken.GridPositionIntVector2.x - current.GridPositionIntVector2.x) == 0 && Mathf.Abs(lastTaken.GridPositionIntVector2.y - current.GridPositionIntVector2.y) <= 1)
                 {
                     // false makes PlaceAllItems pass index 0 to CheckMatch rather than the last
                     // index.
@@ -324,17 +322,17 @@ namespace Assets.Scripts.Synonia.Grid
                 {
                     // Value is the first tile's number times the chain length. Only the first
                     // tile's number is summed, not each tile's.
-                    int nextNumber = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
+                    int chainSum = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
                     for (int i = 0; i < _takenGameObjectsList.Count - 1; i++)
                     {
-                        nextNumber += _takenGameObjectsList[0].GetComponent<GridItem>().Number;
+                        chainSum += _takenGameObjectsList[0].GetComponent<GridItem>().Number;
                     }
                     int nextItemNumberInt = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
                     // Finds the smallest power-of-two multiple of the first number that exceeds
                     // the sum. Halving it gives the largest one not above the sum. For example,
                     // first 2 and length 3: the sum is 6, 2→4→8, so the result is 4. First 2 and
                     // length 4: the sum is 8, 2→4→8→16, so the result is 8.
-                    while (nextItemNumberInt <= nextNumber)
+                    while (nextItemNumberInt <= chainSum)
                     {
                         nextItemNumberInt *= 2;
                     }
@@ -414,13 +412,13 @@ namespace Assets.Scripts.Synonia.Grid
                     {
                         lastindex = _takenGameObjectsList.Count - 1;
                     }
-                    int nextNumber = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
+                    int chainSum = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
                     for (int i = 0; i < _takenGameObjectsList.Count - 1; i++)
                     {
-                        nextNumber += _takenGameObjectsList[0].GetComponent<GridItem>().Number;
+                        chainSum += _takenGameObjectsList[0].GetComponent<GridItem>().Number;
                     }
                     int nextItemNumberInt = _takenGameObjectsList[0].GetComponent<GridItem>().Number;
-                    while (nextItemNumberInt <= nextNumber)
+                    while (nextItemNumberInt <= chainSum)
                     {
                         nextItemNumberInt *= 2;
                     }

@@ -516,7 +516,7 @@ namespace Assets.Scripts.Synonia.Grid
                 return false;
             }
 
-            if ((bool)gridItem)
+            if (gridItem)
             {
                 if (Mathf.Abs(gridItem.GridPositionIntVector2.x - GridPositionIntVector2.x) == 0 &&
                     Mathf.Abs(gridItem.GridPositionIntVector2.y - GridPositionIntVector2.y) <= 1 ||
@@ -535,9 +535,9 @@ namespace Assets.Scripts.Synonia.Grid
         /// </summary>
         private bool CheckSimilar(GameObject gridItemGameObject)
         {
-            GridItem gridItemX = gridItemGameObject.GetComponent<GridItem>();
-            if (gridItemX.Number == Number &&
-                gridItemX.IsAvailableToMatch == true && IsAvailableToMatch == true)
+            GridItem gridItem = gridItemGameObject.GetComponent<GridItem>();
+            if (gridItem.Number == Number &&
+                gridItem.IsAvailableToMatch == true && IsAvailableToMatch == true)
             {
                 return true;
             }
@@ -564,7 +564,7 @@ namespace Assets.Scripts.Synonia.Grid
         public void SetAvailableToX2PowerUp(bool isAvailable)
         {
             isAvailableToX2PowerUp = isAvailable;
-            _notAvailableGameObject.gameObject.SetActive(!isAvailable);
+            _notAvailableGameObject.SetActive(!isAvailable);
         }
 
         private void OnMouseUp()

@@ -27,10 +27,10 @@ namespace Assets.Scripts.Synonia.Grid
         public event System.Action<int> OnMatchNewMaxElem;
 
         /// <summary>
-        /// removeItemId selects which tile in the list survives and becomes nextNumber. Chains
+        /// keptItemIndex selects which tile in the list survives and becomes nextNumber. Chains
         /// shorter than two are ignored.
         /// </summary>
-        public void CheckMatch(List<GameObject> takenGameObjectsList, int nextNumber, int removeItemId)
+        public void CheckMatch(List<GameObject> takenGameObjectsList, int nextNumber, int keptItemIndex)
         {
             if (takenGameObjectsList.Count == 0)
             {
@@ -43,30 +43,30 @@ namespace Assets.Scripts.Synonia.Grid
             }
 
             _needToChelColumns.Clear();
-            GameObject firstTakenGameObject = takenGameObjectsList[removeItemId];
+            GameObject keptGameObject = takenGameObjectsList[keptItemIndex];
 			// Listeners receive the full list before any tile is removed.
 			OnMatchItem(takenGameObjectsList, nextNumber);
             for (int i = takenGameObjectsList.Count - 1; i >= 0; i--)
             {
-                if (firstTakenGameObject != takenGameObjectsList[i])
+                if (keptGameObject != takenGameObjectsList[i])
                 {
                     // Each column is recorded once, so gravity runs once per column even when
                     // several removed tiles share it.
                     if(!_needToChelColumns.Contains(takenGameObjectsList[i].GetComponent<GridItem>().GridPositionIntVector2.x))
                         _needToChelColumns.Add(takenGameObjectsList[i].GetComponent<GridItem>().GridPositionIntVector2.x);
                     GetComponent<IGridEvents>().RemoveItem(takenGameObjectsList[i],
-                        firstTakenGameObject);
+                        keptGameObject);
                 }
             }
             // Columns are settled before the kept tile converts, so the conversion sees the board
             // after the tiles fall.
             GetComponent<IGridEvents>().CheckAllItemsInColumnsHaveGround(_needToChelColumns);
             GetComponent<IGridEvents>().ItemMatchComplete(_needToChelColumns);
-            firstTakenGameObject.GetComponent<GridItem>().ConvertToNext(nextNumber);
+            keptGameObject.GetComponent<GridItem>().ConvertToNext(nextNumber);
             // The new-maximum effect, sound and event fire only when a SoundManager is assigned.
             if (soundManager != null && CurrMaxElement < nextNumber)
             {
-                ShowBoomParticle(firstTakenGameObject.transform.position, firstTakenGameObject.GetComponent<GridItem>().GetColor());
+                ShowBoomParticle(keptGameObject.transform.position, keptGameObject.GetComponent<GridItem>().GetColor());
                 CurrMaxElement = nextNumber;
                 soundManager.PlaySound("MatchNewNumber");
                 if (OnMatchNewMaxElem != null)

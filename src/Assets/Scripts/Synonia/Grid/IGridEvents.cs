@@ -15,7 +15,7 @@ namespace Assets.Scripts.Synonia.Grid
         void GenerateFieldAfterRevive();
         void RefreshField();
         void ClearField();
-        void RemoveItem(GameObject takenGameObjects, GameObject removeToGameObject);
+        void RemoveItem(GameObject takenGameObject, GameObject removeToGameObject);
         void RemoveItem(GameObject removeGameObject);
         void CheckAllItemsInColumnsHaveGround(List<int> needToCheckColumns);
         void ItemMatchComplete(List<int> needToCheckColumns);
