@@ -246,7 +246,7 @@ namespace Assets.Scripts.Synonia
 			PublishingService.Instance.ShowSceneTransition(() =>
 			{
 				SetGameState(GameState.GameOver);
-				net.priririx.lines2k.GameAnalytics.Instance.TrackInterstitial();
+				GameAnalytics.Instance.TrackInterstitial();
 			});
 		}
 
@@ -276,10 +276,10 @@ namespace Assets.Scripts.Synonia
 			// This runs even when the change above was throttled.
 			if(gameState == GameState.Pause)
 			{
-				AndroidJavaClass jDemo =
+				AndroidJavaClass cls =
 				  new AndroidJavaClass("com.puzzles.game2244.Twodots");
 
-				jDemo.CallStatic("onGamePause");
+				cls.CallStatic("onGamePause");
 				
 			}
 		}
@@ -322,8 +322,7 @@ namespace Assets.Scripts.Synonia
 		{
 			// Sets the newest recorded state again. The history does not change, since a repeat is
 			// not stored twice.
-			var prevGameState = gsQueue[0];
-			SetGameState(prevGameState);
+			SetGameState(gsQueue[0]);
 		}
 
 		public GameState GetPrevGameState()

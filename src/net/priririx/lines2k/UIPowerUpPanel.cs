@@ -139,7 +139,7 @@ namespace net.priririx.lines2k
           if (!resourceManager.X2PowerUp.IsUse)
           {
             x2Btn.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
-            x2Shadow.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
+            x2Shadow.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
           }
           break;
         // hammer hint
@@ -147,13 +147,13 @@ namespace net.priririx.lines2k
           if (!resourceManager.HammerPowerUp.IsUse)
           {
             hammerBtn.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
-            hammerShadow.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
+            hammerShadow.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
           }
           break;
         // shuffle button
         case 2:
           shuffleBtn.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
-          shuffleShadow.transform.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
+          shuffleShadow.DOScale(1.15f, 0.3f).SetLoops(2, LoopType.Yoyo);
           break;
       }
     }

@@ -175,7 +175,7 @@ namespace Assets.Scripts.Synonia.GUI
 
             // Skin 0 is marked as owned on every start, so there is always at least one skin the
             // player can select.
-            PlayerPrefs.SetInt($"{Skin}_{0}", 1);
+            PlayerPrefs.SetInt($"{Skin}_0", 1);
             PlayerPrefs.Save();
 
             // The button positions are read here, before Show moves the buttons off screen.
@@ -247,7 +247,7 @@ namespace Assets.Scripts.Synonia.GUI
             // turns it back on.
             if (_gameSkinsGameObject.GetComponent<GameSkins>().GenerateClosedSkinsList().Count == 0)
             {
-                _openRandomButtonGameObject.gameObject.SetActive(false);
+                _openRandomButtonGameObject.SetActive(false);
             }
 
             _openRandomButtonGameObject.GetComponent<RectTransform>().localScale = Vector3.zero;
@@ -359,11 +359,11 @@ namespace Assets.Scripts.Synonia.GUI
 
             for (var i = 0; i < _skinsGroupGameObject.transform.childCount; i++)
             {
-                var currentSkinGameObject = _skinsGroupGameObject.transform.GetChild(i).gameObject;
+                var skinGameObject = _skinsGroupGameObject.transform.GetChild(i).gameObject;
                 if (i == _currentSkin)
                 {
-                    currentSkinGameObject.SetActive(true);
-                    currentSkinGameObject.GetComponent<SimpleSkin>().Show(
+                    skinGameObject.SetActive(true);
+                    skinGameObject.GetComponent<SimpleSkin>().Show(
                         gameSkins.GetSkinsList[i].Name,
                         gameSkins.GetSkinsList[i].ItemFont,
                         gameSkins.GetSkinsList[i].UiColor,
@@ -382,15 +382,15 @@ namespace Assets.Scripts.Synonia.GUI
                     // neither flag set, it stays where it is and only scales in.
                     if (fromLeft)
                     {
-                        currentSkinGameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-500, 0);
+                        skinGameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-500, 0);
                     }
                     if (fromRight)
                     {
-                        currentSkinGameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(500, 0);
+                        skinGameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(500, 0);
                     }
 
-                    currentSkinGameObject.GetComponent<RectTransform>().DOAnchorPosX(0, 0.3f * _animationSpeed);
-                    currentSkinGameObject.GetComponent<RectTransform>().DOScale(1, 0.3f * _animationSpeed);
+                    skinGameObject.GetComponent<RectTransform>().DOAnchorPosX(0, 0.3f * _animationSpeed);
+                    skinGameObject.GetComponent<RectTransform>().DOScale(1, 0.3f * _animationSpeed);
 
                     // A skin counts as owned when the stored flag under "Skin_" + index equals 1.
                     // A skin with no stored flag reads as 0, so it counts as locked and the select
@@ -399,7 +399,6 @@ namespace Assets.Scripts.Synonia.GUI
                     {
                         _selectButtonGameObject.SetActive(true);
                         _selectButtonGameObject.GetComponent<Image>().color = _openRandomBackgroundActiveColor;
-                        _selectButtonGameObject.SetActive(true);
                         _selectButtonGameObject.GetComponent<RectTransform>().DOScale(1, 0.3f);
                     }
                     else
@@ -417,21 +416,21 @@ namespace Assets.Scripts.Synonia.GUI
                     {
                         if (fromLeft)
                         {
-                            currentSkinGameObject.GetComponent<RectTransform>().DOAnchorPosX(500, 0.3f * _animationSpeed);
-                            currentSkinGameObject.GetComponent<RectTransform>().DOScale(0, 0.3f * _animationSpeed);
+                            skinGameObject.GetComponent<RectTransform>().DOAnchorPosX(500, 0.3f * _animationSpeed);
+                            skinGameObject.GetComponent<RectTransform>().DOScale(0, 0.3f * _animationSpeed);
                         }
                         if (fromRight)
                         {
-                            currentSkinGameObject.GetComponent<RectTransform>().DOAnchorPosX(-500, 0.3f * _animationSpeed);
-                            currentSkinGameObject.GetComponent<RectTransform>().DOScale(0, 0.3f * _animationSpeed);
+                            skinGameObject.GetComponent<RectTransform>().DOAnchorPosX(-500, 0.3f * _animationSpeed);
+                            skinGameObject.GetComponent<RectTransform>().DOScale(0, 0.3f * _animationSpeed);
                         }
-                        StartCoroutine(DisableAfterDelay(currentSkinGameObject, 0.3f * _animationSpeed));
+                        StartCoroutine(DisableAfterDelay(skinGameObject, 0.3f * _animationSpeed));
                     }
                     else
                     {
                         // Every other card is switched off at once, so at most two cards are
                         // active during a change.
-                        currentSkinGameObject.SetActive(false);
+                        skinGameObject.SetActive(false);
                     }
 
                 }

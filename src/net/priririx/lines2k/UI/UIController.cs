@@ -79,7 +79,7 @@ namespace net.priririx.lines2k.UI {
         /// Time.time of the last accepted ChangeToPrevState call, used to debounce repeated back
         /// presses.
         /// </summary>
-        private float lastChangePrevState;
+        private float lastChangePrevStateTime;
 
         /// <summary>
         /// OnDisable guards against null, so these fields must already be assigned in the inspector
@@ -190,20 +190,20 @@ namespace net.priririx.lines2k.UI {
         /// Initialised when the object is created, so a resume without a prior pause measures from
         /// construction time.
         /// </summary>
-        double tSetPaused = Helpers.GetCurrentUnixTimestamp();
+        double pauseTimestamp = Helpers.GetCurrentUnixTimestamp();
 
         private void OnApplicationPause(bool isPaused) {
             if (isPaused) {
                 // after 5 minutes show welcome back popup 
-                tSetPaused = Helpers.GetCurrentUnixTimestamp();
+                pauseTimestamp = Helpers.GetCurrentUnixTimestamp();
             } else if(!isPaused) {
                 // Unix timestamps are in seconds, so 300 means a pause of at least five minutes,
                 // and the popup only appears if the player was in Play.
-                if (Helpers.GetCurrentUnixTimestamp() - tSetPaused >= 300 && (int)gameManager.GetGameState() == (int)GameState.Play) {
+                if (Helpers.GetCurrentUnixTimestamp() - pauseTimestamp >= 300 && gameManager.GetGameState() == GameState.Play) {
                     AnimShowWelcomeBackPopup();
                 }
 
-                if((int)gameManager.GetGameState() == (int)GameState.Play) {
+                if(gameManager.GetGameState() == GameState.Play) {
                     GameAnalytics.Instance.TrackIAPShopImpression();
                 }
             }
@@ -586,8 +586,8 @@ namespace net.priririx.lines2k.UI {
         public void ChangeToPrevState() {
             // 0.61 s debounce, slightly longer than the 0.4 s slide, so repeated presses cannot
             // step back several states while a window is still moving.
-            if(lastChangePrevState + 0.61f < Time.time) {
-                lastChangePrevState = Time.time;
+            if(lastChangePrevStateTime + 0.61f < Time.time) {
+                lastChangePrevStateTime = Time.time;
 
                 if (rateUs.ActiveSelf) {
                     HideRateUsWindow();

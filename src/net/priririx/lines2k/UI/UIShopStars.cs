@@ -60,13 +60,13 @@ namespace net.priririx.lines2k.UI
                     // whether a server can be reached.
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowAd", "");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowAd", "");
                     }
                     else
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowVideo");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowVideo");
                         // Granted only once the video is watched to the end.
                         PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
@@ -74,52 +74,52 @@ namespace net.priririx.lines2k.UI
                 case 1:
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowAd", "");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowAd", "");
                     }
                     else
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowVideo");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowVideo");
                         PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 2:
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowAd", "");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowAd", "");
                     }
                     else
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowVideo");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowVideo");
                         PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 3:
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowAd", "");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowAd", "");
                     }
                     else
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowVideo");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowVideo");
                         PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
                 case 4:
                     if (Application.internetReachability == NetworkReachability.NotReachable)
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowAd", "");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowAd", "");
                     }
                     else
                     {
-                        AndroidJavaClass _javaInstant = new AndroidJavaClass("com.puzzles.game2244.Twodots");
-                        _javaInstant.CallStatic("onShowVideo");
+                        AndroidJavaClass cls = new AndroidJavaClass("com.puzzles.game2244.Twodots");
+                        cls.CallStatic("onShowVideo");
                         PublishingService.Instance.ShowRewardedVideo(OnRewardedVideoComplete);
                     }
                     break;
