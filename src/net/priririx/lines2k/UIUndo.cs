@@ -37,7 +37,7 @@ namespace net.priririx.lines2k
         private Tweener stepTweener;
         private Tweener timeTweener;
         private float clickLastTime;
-        private ResourceManager rm;
+        private ResourceManager resourceManager;
         private bool isAlreadyLaunch;
         
         #endregion
@@ -49,7 +49,7 @@ namespace net.priririx.lines2k
 
         private void Awake()
         {
-            rm = ResourceManager.Instance;
+            resourceManager = ResourceManager.Instance;
         }
 
         private void Start()
@@ -119,21 +119,21 @@ namespace net.priririx.lines2k
 
             // With no steps left only the countdown panel shows. Its text comes from
             // UndoManager.PrintTime and is refreshed each second through OnUpdateTime.
-            if (rm.Undo.Count == 0)
+            if (resourceManager.Undo.Count == 0)
             {
                 stepPanel.gameObject.SetActive(false);
                 timePanel.gameObject.SetActive(true);
-                timeValue.text = rm.Undo.PrintTime;
+                timeValue.text = resourceManager.Undo.PrintTime;
             }
             else
             {
-                countUndoStepText.text = rm.Undo.Count.ToString() + " " + LanguageManager.Instance.GetTextValue("StepLeft");
+                countUndoStepText.text = resourceManager.Undo.Count.ToString() + " " + LanguageManager.Instance.GetTextValue("StepLeft");
                 // The rewarded badge shows only on the last step, which costs a video.
-                rewardedGameObject.SetActive(rm.Undo.Count == 1);
+                rewardedGameObject.SetActive(resourceManager.Undo.Count == 1);
                             
                 // The last step is offered only when a rewarded video is ready, and the impression
                 // is logged every time UpdateState shows it.
-                if(rm.Undo.Count == 1)
+                if(resourceManager.Undo.Count == 1)
                 {
                     if (PublishingService.Instance.IsRewardedVideoReady())
                     {
@@ -223,7 +223,7 @@ namespace net.priririx.lines2k
                     {
                         // The last step is spent only if the video completes. If no video is
                         // ready, the click does nothing.
-                        if (rm.Undo.Count == 1)
+                        if (resourceManager.Undo.Count == 1)
                         {
                             if (PublishingService.Instance.IsRewardedVideoReady())
                             {
@@ -233,7 +233,7 @@ namespace net.priririx.lines2k
                                 {
                                     if (isComplete)
                                     {
-                                        rm.Undo.UseUndo();
+                                        resourceManager.Undo.UseUndo();
                                         grid.RevertToPrevState();
                                         GameAnalytics.Instance.TrackRVComplete("UNDO");
                                         UpdateState();
@@ -248,7 +248,7 @@ namespace net.priririx.lines2k
                             // interstitial.
                             PublishingService.Instance.ShowSceneTransition(() => {
                                 grid.RevertToPrevState();
-                                rm.Undo.UseUndo();
+                                resourceManager.Undo.UseUndo();
                                 GameAnalytics.Instance.TrackInterstitial();
                                 UpdateState();
                             });

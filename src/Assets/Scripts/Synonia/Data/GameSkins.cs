@@ -83,8 +83,7 @@ namespace Assets.Scripts.Synonia.Data
             else
             {
                 var seq = DOTween.Sequence();
-                var tweener = _backgroundGameObject.transform.DOScale(0f, 0.3f);
-                seq.Append(tweener);
+                seq.Append(_backgroundGameObject.transform.DOScale(0f, 0.3f));
                 // The object is deactivated only after the 0.3 s shrink finishes, so the
                 // scale-down stays visible. A later skin with a sprite reactivates it and scales
                 // it back up from 0.
@@ -145,14 +144,14 @@ namespace Assets.Scripts.Synonia.Data
                 foreach (var gridItem in _gameSkins[skinNumber].NumbersGridItems)
                     if (gridItem.Number.ToString()[0].Equals(number.ToString()[0]))
                     {
-                        // Darkens by 0.05 per digit. For example, 256 has 3 digits, so m is 0.15
-                        // and each RGB channel of the entry whose number starts with '2' drops by
+                        // Darkens by 0.05 per digit. For example, 256 has 3 digits, so darkening is
+                        // 0.15 and each RGB channel of the entry whose number starts with '2' drops by
                         // 0.15. Channels are not clamped here.
-                        var m = number.ToString().Length * 0.1f / 2;
+                        var darkening = number.ToString().Length * 0.1f / 2;
                         var color = gridItem.Color;
-                        color.r -= m;
-                        color.g -= m;
-                        color.b -= m;
+                        color.r -= darkening;
+                        color.g -= darkening;
+                        color.b -= darkening;
                         return color;
                     }
             }
@@ -181,11 +180,11 @@ namespace Assets.Scripts.Synonia.Data
                 {
                     // Same darkening as above: the first entry whose leading digit matches is
                     // used, reduced by 0.05 per digit of number.
-                    var m = number.ToString().Length * 0.1f / 2;
+                    var darkening = number.ToString().Length * 0.1f / 2;
                     var color = gridItem.Color;
-                    color.r -= m;
-                    color.g -= m;
-                    color.b -= m;
+                    color.r -= darkening;
+                    color.g -= darkening;
+                    color.b -= darkening;
                     return color;
                 }
 
@@ -233,9 +232,9 @@ namespace Assets.Scripts.Synonia.Data
          
             for (var i = 0; i < _gameSkins.Count; i++)
             {
-                var whatSkin = "Skin_" + _gameSkins[i].Id;
-                if (!ResourceManager.Instance.ShopSkinValues.ContainsKey(whatSkin) ||
-                    ResourceManager.Instance.ShopSkinValues[whatSkin] != 1) resout = false;
+                var skinKey = "Skin_" + _gameSkins[i].Id;
+                if (!ResourceManager.Instance.ShopSkinValues.ContainsKey(skinKey) ||
+                    ResourceManager.Instance.ShopSkinValues[skinKey] != 1) resout = false;
             }
 
             return resout;

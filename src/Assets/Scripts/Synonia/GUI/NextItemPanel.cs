@@ -123,7 +123,6 @@ namespace Assets.Scripts.Synonia.GUI
             _lineText.DOColor(new Color(_lineText.color.r, _lineText.color.g, _lineText.color.b, 0), 0.3f);
             _nextItemText.DOColor(new Color(_nextItemText.color.r, _nextItemText.color.g, _nextItemText.color.b, 0), 0.3f);
             _currentItemText.DOColor(new Color(_currentItemText.color.r, _currentItemText.color.g, _currentItemText.color.b, 0), 0.3f).SetDelay(0.2f);
-            _gridCurrentItemLineGameObject.GetComponent<RectTransform>().DOScaleX(0, 0f);
         }
 
         private void ChangeNextItemEvent(int currentNumber, int currentNumberCount, int maxtCurrentNumber, int nextitemNumber)
@@ -143,7 +142,7 @@ namespace Assets.Scripts.Synonia.GUI
                 _gridCurrentItemLineGameObject.GetComponent<Image>().DOColor(_gameSkinsGameObject.GetComponent<IGameSkinsEvents>().GetBackgroundColorForNumber(currentNumber), 0.3f);
             }
             _gridNextItemGameObject.GetComponent<RectTransform>().DOScale(0.7f, 0.3f);
-            _currentItemTextGameObject.GetComponent<Text>().text = Helpers.FormatGameNumber(currentNumber);
+            _currentItemText.text = Helpers.FormatGameNumber(currentNumber);
             _nextItemText.text = nextitemNumber.ToString();
             // Fraction of the required count already selected, used as the line's X scale. With
             // maxtCurrentNumber 5 and currentNumberCount 2: 100 / 5 = 20, 20 * 2 = 40, 40 / 100 =

@@ -61,7 +61,7 @@ namespace Assets.Scripts.Synonia.GUI
         {
             // Reveal sequence: the panel pops in with a slight overshoot, then the gift image and
             // the Get button zoom in after a delay.
-            FindObjectOfType<global::Assets.Scripts.Synonia.Data.SoundManager>().PlaySound("OpenPack");
+            FindObjectOfType<SoundManager>().PlaySound("OpenPack");
 
             GetComponent<RectTransform>().localScale = Vector3.zero;
 
@@ -134,18 +134,18 @@ namespace Assets.Scripts.Synonia.GUI
                 // Only true on the first frame of the count, before any decrement.
                 if (_currentStars == _startStars)
                 {
-                    _starsCountTextGameObject.gameObject.GetComponent<RectTransform>().DOScale(1.3f, 0.3f);
+                    _starsCountTextGameObject.GetComponent<RectTransform>().DOScale(1.3f, 0.3f);
                 }
 
                 if (_deltaTimeToChangeText >= _deltaToChangeText)
                 {
                     _currentStars--;
-                    _starsCountTextGameObject.gameObject.GetComponent<Text>().text = _currentStars.ToString();
+                    _starsCountTextGameObject.GetComponent<Text>().text = _currentStars.ToString();
                 }
 
                 if (_currentStars == _startStars - 100)
                 {
-                    _starsCountTextGameObject.gameObject.GetComponent<RectTransform>().DOScale(1, 0.3f);
+                    _starsCountTextGameObject.GetComponent<RectTransform>().DOScale(1, 0.3f);
                 }
 
                 _deltaTimeToChangeText += Time.deltaTime;
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Synonia.GUI
         public void GetButtonClick()
         {
             Hide();
-            StartCoroutine(CloseShopAfterDelay(gameObject, 0.4f));
+            StartCoroutine(ShowShopAfterDelay(gameObject, 0.4f));
         }
 
         public void Hide()
@@ -170,7 +170,7 @@ namespace Assets.Scripts.Synonia.GUI
                 .Append(GetComponent<RectTransform>().DOScale(0, 0.3f * _animationSpeed));
         }
 
-        IEnumerator CloseShopAfterDelay(GameObject activeGameObject, float delay)
+        IEnumerator ShowShopAfterDelay(GameObject activeGameObject, float delay)
         {
             yield return new WaitForSeconds(delay);
 

@@ -70,20 +70,20 @@ namespace Assets.Scripts.Synonia.Grid
             }
 
             Grid grid = GetComponent<Grid>();
-            TutorialEvent te = _tutorialEventsList[_currentTutorialEvent];
+            TutorialEvent tutorialEvent = _tutorialEventsList[_currentTutorialEvent];
 
-            IntVector2 spiv2 = te.StartPositionIntVector2;
-            Vector3 mp1 = new Vector3(-1.5f, 0, 0); 
-            Vector3 mp2 = new Vector3(1.5f, 0, 0);
-            Vector3 mp0 = new Vector3(0.5f, -1f, 8);
+            IntVector2 startPosition = tutorialEvent.StartPositionIntVector2;
+            Vector3 sweepStart = new Vector3(-1.5f, 0, 0);
+            Vector3 sweepEnd = new Vector3(1.5f, 0, 0);
+            Vector3 sweepOffset = new Vector3(0.5f, -1f, 8);
 
-            // Both sweep points are offset by mp0, giving a sweep from (-1, -1, 8) to (2, -1, 8)
-            // in world space.
-            mp1 += mp0;
-            mp2 += mp0;
+            // Both sweep points are offset by sweepOffset, giving a sweep from (-1, -1, 8) to
+            // (2, -1, 8) in world space.
+            sweepStart += sweepOffset;
+            sweepEnd += sweepOffset;
 
             if (_pointingGameObject != null) {
-                _pointingGameObject.transform.position = mp1;
+                _pointingGameObject.transform.position = sweepStart;
 
                 _pointingGameObject.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
 
@@ -92,8 +92,8 @@ namespace Assets.Scripts.Synonia.Grid
                 _pointingMoveSequence = DOTween.Sequence()
                 .Append(_pointingGameObject.transform.DOScale(1.3f, 0f))
                 .Append(_pointingGameObject.transform.DOScale(1.0f, 0.5f))
-                .Append(_pointingGameObject.transform.DOMove(mp1, 1f))
-                .Append(_pointingGameObject.transform.DOMove(mp2,1.0f))
+                .Append(_pointingGameObject.transform.DOMove(sweepStart, 1f))
+                .Append(_pointingGameObject.transform.DOMove(sweepEnd,1.0f))
                 .SetLoops(-1);
             }
         }

@@ -83,8 +83,8 @@ namespace net.priririx.lines2k.UI
                     Destroy(screenshotSprite);
                 screenshotSprite = Sprite.Create(GameManager.CurrTextureScreenshot, Rect.MinMaxRect(0f, 0f, GameManager.CurrTextureScreenshot.width, GameManager.CurrTextureScreenshot.height), new Vector2(0.5f, 0.5f));
                 screenshotImage.sprite = screenshotSprite;
-                float rat = (GameManager.CurrTextureScreenshot.width * 262f) / (GameManager.CurrTextureScreenshot.height);
-                screenshotImage.rectTransform.sizeDelta = new Vector2(rat * 1.2f, 262 * 1.2f);
+                float scaledWidth = (GameManager.CurrTextureScreenshot.width * 262f) / (GameManager.CurrTextureScreenshot.height);
+                screenshotImage.rectTransform.sizeDelta = new Vector2(scaledWidth * 1.2f, 262 * 1.2f);
             }
 
             if (PublishingService.Instance.IsRewardedVideoReady())

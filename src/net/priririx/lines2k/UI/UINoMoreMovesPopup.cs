@@ -33,7 +33,7 @@ namespace net.priririx.lines2k.UI
 
     private float clickLastTime = 0f;
 
-    private ResourceManager rm
+    private ResourceManager resourceManager
     {
       get
       {
@@ -112,7 +112,7 @@ namespace net.priririx.lines2k.UI
         );
           uiController.AnimShowMessagePopup();
         }
-        else if (rm.Undo.Count == 1 && PublishingService.Instance.IsRewardedVideoReady())
+        else if (resourceManager.Undo.Count == 1 && PublishingService.Instance.IsRewardedVideoReady())
         {
           GameAnalytics.Instance.TrackRV("UNDO");
 
@@ -121,7 +121,7 @@ namespace net.priririx.lines2k.UI
             // The undo is spent only when the video was watched to the end.
             if (isComplete)
             {
-              rm.Undo.UseUndo();
+              resourceManager.Undo.UseUndo();
               grid.RevertToPrevState();
               GameAnalytics.Instance.TrackRVComplete("UNDO");
               gameManager.ContinueGameAfterNoMoreMoves();
@@ -129,14 +129,14 @@ namespace net.priririx.lines2k.UI
             }
           });
         }
-        else if (rm.Undo.Count > 0)
+        else if (resourceManager.Undo.Count > 0)
         {
           // With more than one undo left, an interstitial plays and the state is reverted in its
           // callback.
           PublishingService.Instance.ShowSceneTransition(() =>
           {
             grid.RevertToPrevState();
-            rm.Undo.UseUndo();
+            resourceManager.Undo.UseUndo();
             GameAnalytics.Instance.TrackInterstitial();
             gameManager.ContinueGameAfterNoMoreMoves();
             UpdateUndo();
@@ -153,19 +153,19 @@ namespace net.priririx.lines2k.UI
         undoStepPanel.gameObject.SetActive(false);
         undoTimePanel.gameObject.SetActive(false);
       }
-      else if (rm.Undo.Count == 0)
+      else if (resourceManager.Undo.Count == 0)
       {
         undoStepPanel.gameObject.SetActive(false);
         undoTimePanel.gameObject.SetActive(true);
-        undoTimeText.text = rm.Undo.PrintTime;
+        undoTimeText.text = resourceManager.Undo.PrintTime;
       }
       else
       {
-        undoCountStepText.text = rm.Undo.Count + " " + LanguageManager.Instance.GetTextValue("StepLeft");
-        undoRewardedGameObject.SetActive(rm.Undo.Count == 1);
+        undoCountStepText.text = resourceManager.Undo.Count + " " + LanguageManager.Instance.GetTextValue("StepLeft");
+        undoRewardedGameObject.SetActive(resourceManager.Undo.Count == 1);
         // The last undo is offered only while a rewarded video is ready, and the impression is
         // tracked only then.
-        if (rm.Undo.Count == 1)
+        if (resourceManager.Undo.Count == 1)
         {
           if (PublishingService.Instance.IsRewardedVideoReady())
           {

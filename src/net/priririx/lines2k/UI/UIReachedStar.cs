@@ -179,20 +179,20 @@ namespace net.priririx.lines2k.UI
         /// </summary>
         private void AnimCollectStars()
         {
-            var starGridObject = TrashMan.spawn(animStarGameObject);
-            starGridObject.transform.position = Vector3.zero;
+            var starObject = TrashMan.spawn(animStarGameObject);
+            starObject.transform.position = Vector3.zero;
 
-            DOTween.Sequence().Append(starGridObject.transform.DOScale(0.2f, 0.1f))
-                .Append(starGridObject.transform.DOScale(0.2f, 0.3f))
-                .Append(starGridObject.transform.DOScale(0.15f, 0.1f));
+            DOTween.Sequence().Append(starObject.transform.DOScale(0.2f, 0.1f))
+                .Append(starObject.transform.DOScale(0.2f, 0.3f))
+                .Append(starObject.transform.DOScale(0.15f, 0.1f));
 
-            DOTween.Sequence().Append(starGridObject.transform
-                    .DOMove(starGridObject.transform.position - new Vector3(1, -1), 0.5f))
+            DOTween.Sequence().Append(starObject.transform
+                    .DOMove(starObject.transform.position - new Vector3(1, -1), 0.5f))
                 .SetEase(Ease.OutSine)
-                .Append(starGridObject.transform.DOMove(topStarIcon.transform.position, 0.5f))
+                .Append(starObject.transform.DOMove(topStarIcon.transform.position, 0.5f))
                 .OnComplete(() =>
                 {
-                    TrashMan.despawn(starGridObject);
+                    TrashMan.despawn(starObject);
                 });
         }
     }
