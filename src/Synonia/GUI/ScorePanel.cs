@@ -135,13 +135,13 @@ namespace Synonia.GUI
 
             // With inverted skins the number's background colour is used, because the round sprite
             // colour would not contrast.
-            if (!_gameSkins.GetComponent<GameSkins>().GetCurrentSkin().InvertNumberColor)
+            if (!_gameSkins.GetCurrentSkin().InvertNumberColor)
             {
                 nextScoreText.color = griditemgameobject.GetComponent<GridItem>().RoundGameObject.GetComponent<SpriteRenderer>().color;
             }
             else
             {
-                nextScoreText.color = _gameSkins.GetComponent<GameSkins>().GetBackgroundColorForNumber(griditemgameobject.GetComponent<GridItem>().Number);
+                nextScoreText.color = _gameSkins.GetBackgroundColorForNumber(griditemgameobject.GetComponent<GridItem>().Number);
             }
 
             nextScoreText.text = score.ToString();
@@ -174,8 +174,7 @@ namespace Synonia.GUI
         /// </summary>
         private int GetScoreFor(GameObject griditemgameobject, int count)
         {
-            int addScore = (int)Mathf.Round(griditemgameobject.GetComponent<GridItem>().Number * Mathf.Pow(2, Mathf.FloorToInt(Mathf.Log(count, 2))) * (1 + Mathf.FloorToInt(Mathf.Log(count, 2) - 1)));
-            return addScore;
+            return (int)Mathf.Round(griditemgameobject.GetComponent<GridItem>().Number * Mathf.Pow(2, Mathf.FloorToInt(Mathf.Log(count, 2))) * (1 + Mathf.FloorToInt(Mathf.Log(count, 2) - 1)));
         }
 
         private void ZoomPlusAnimation(RectTransform rectTransform, float scale)

@@ -116,7 +116,7 @@ namespace Assets.Scripts.Synonia.Data
             // Each object starts 0.5 s after the previous one, so the two tiles of a pair pulse
             // one after the other.
             for (var i = 0; i < _movementGameObjects.Count; i++)
-                StartCoroutine(AnimationForMovmentGameObjectAfterDelay(_movementGameObjects[i].gameObject,
+                StartCoroutine(AnimationForMovmentGameObjectAfterDelay(_movementGameObjects[i],
                     0.5f * i));
         }
 
@@ -133,9 +133,7 @@ namespace Assets.Scripts.Synonia.Data
         private void ZoomPlusAnimation(Transform objectTransform, float scale)
         {
             var seq = DOTween.Sequence();
-            var tweener = objectTransform.DOScale(scale, 0.3f);
-
-            seq.Append(tweener);
+            seq.Append(objectTransform.DOScale(scale, 0.3f));
             seq.Append(objectTransform.DOScale(1f, 0.3f));
         }
     }

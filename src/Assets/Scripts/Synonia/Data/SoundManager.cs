@@ -74,8 +74,8 @@ namespace Assets.Scripts.Synonia.Data
         {
 
             // The default of 1 means sound and music start enabled when no setting has been saved.
-            IsSoundEnabled = PlayerPrefs.GetInt("Sound", 1) == 1 ? true: false;
-            IsMusicEnabled = PlayerPrefs.GetInt("Music", 1) == 1 ? true: false;
+            IsSoundEnabled = PlayerPrefs.GetInt("Sound", 1) == 1;
+            IsMusicEnabled = PlayerPrefs.GetInt("Music", 1) == 1;
             UpdateCurrentSoundVolume();
             UpdateCurrentMusicVolume();
 

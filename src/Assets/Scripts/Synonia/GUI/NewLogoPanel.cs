@@ -80,10 +80,10 @@ namespace Assets.Scripts.Synonia.GUI
             ZoomPlusZoom(_2kImageGameObject.GetComponent<RectTransform>(), 1.2f);
             // Offsets add to the current position, so each image moves to one corner of a 60-unit
             // square around where it starts.
-            MoveTo(_first8ImageGameObject.GetComponent<RectTransform>(), new Vector3(-30, 30, 0), 0f);
-            MoveTo(_second8ImageGameObject.GetComponent<RectTransform>(), new Vector3(-30, -30, 0), 0.4f);
-            MoveTo(_third8ImageGameObject.GetComponent<RectTransform>(), new Vector3(30, -30, 0), 0.8f);
-            MoveTo(_2kImageGameObject.GetComponent<RectTransform>(), new Vector3(30, 30, 0), 1.2f);
+            MoveBy(_first8ImageGameObject.GetComponent<RectTransform>(), new Vector3(-30, 30, 0), 0f);
+            MoveBy(_second8ImageGameObject.GetComponent<RectTransform>(), new Vector3(-30, -30, 0), 0.4f);
+            MoveBy(_third8ImageGameObject.GetComponent<RectTransform>(), new Vector3(30, -30, 0), 0.8f);
+            MoveBy(_2kImageGameObject.GetComponent<RectTransform>(), new Vector3(30, 30, 0), 1.2f);
             DOVirtual.DelayedCall(1.5f, () =>
             {
                 // The first line keeps full width and grows to double height from 1.5 s; the
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Synonia.GUI
                 _secondLineImageGameObject.GetComponent<RectTransform>().DOScaleY(1, 0);
             });
             // Slower 1 s move starting at 2.5 s, after the lines begin.
-            MoveTo(_roundsGameObject.GetComponent<RectTransform>(), new Vector3(-80, 0,0), 1f, 2.5f);
+            MoveBy(_roundsGameObject.GetComponent<RectTransform>(), new Vector3(-80, 0,0), 1f, 2.5f);
             // Set directly, replacing the cached position restored by ResetAllItems.
             _logoTextGameObject.GetComponent<RectTransform>().anchoredPosition = new Vector3(-30, -4,0);
             DOVirtual.DelayedCall(3f, () =>
@@ -130,19 +130,19 @@ namespace Assets.Scripts.Synonia.GUI
             });
         }
 
-        private void MoveTo(RectTransform rectTransform, Vector2 position, float delay)
+        private void MoveBy(RectTransform rectTransform, Vector2 offset, float delay)
         {
-            MoveTo(rectTransform, position, 0.3f, delay);
+            MoveBy(rectTransform, offset, 0.3f, delay);
         }
         /// <summary>
-        /// speed is the tween duration in seconds; the position read at fire time means a move
-        /// still running shifts the target.
+        /// duration is in seconds; the position read at fire time means a move still running
+        /// shifts the target.
         /// </summary>
-        private void MoveTo(RectTransform rectTransform, Vector2 position, float speed, float delay)
+        private void MoveBy(RectTransform rectTransform, Vector2 offset, float duration, float delay)
         {
             DOVirtual.DelayedCall(delay, () =>
             {
-                rectTransform.DOAnchorPos(rectTransform.anchoredPosition + position, speed);
+                rectTransform.DOAnchorPos(rectTransform.anchoredPosition + offset, duration);
             });
         }
     }

@@ -19,16 +19,16 @@ namespace Assets.Scripts.Synonia.Grid
         {
             for (int i = 0; i < _poolSize; i++)
             {
-                GameObject tempGridItemGameObject = (GameObject)Instantiate(_gridItemGameObject, _poolPositionVector3, Quaternion.identity);
+                GameObject tempGridItemGameObject = Instantiate(_gridItemGameObject, _poolPositionVector3, Quaternion.identity);
                 tempGridItemGameObject.transform.SetParent(transform);
             }
         }
 
         
-        public void ToPool(GameObject _poolGameObject)
+        public void ToPool(GameObject pooledGameObject)
         {
-            _poolGameObject.transform.SetParent(transform);
-            _poolGameObject.transform.localPosition = _poolPositionVector3;
+            pooledGameObject.transform.SetParent(transform);
+            pooledGameObject.transform.localPosition = _poolPositionVector3;
         }
         
         /// <summary>
