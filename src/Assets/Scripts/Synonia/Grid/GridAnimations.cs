@@ -227,22 +227,22 @@ namespace Assets.Scripts.Synonia.Grid {
             if (griditemgameobject.GetComponent<GridItem>().Star) {
                 // The star is taken from the TrashMan pool, so it must be despawned and not
                 // destroyed. Only the move sequence does that.
-                var starGridObject = TrashMan.spawn(_starGameObject, default(Vector3), default(Quaternion));
-                starGridObject.transform.position = griditemgameobject.GetComponent<GridItem>().StarGameObject.transform
+                var starObject = TrashMan.spawn(_starGameObject, default(Vector3), default(Quaternion));
+                starObject.transform.position = griditemgameobject.GetComponent<GridItem>().StarGameObject.transform
                     .position;
                 DOTween.Sequence()
-                    .Append(starGridObject.transform.DOScale(.2f, 0.1f))
-                    .Append(starGridObject.transform.DOScale(.2f, 0.3f))
-                    .Append(starGridObject.transform.DOScale(.15f, 0.1f));
+                    .Append(starObject.transform.DOScale(.2f, 0.1f))
+                    .Append(starObject.transform.DOScale(.2f, 0.3f))
+                    .Append(starObject.transform.DOScale(.15f, 0.1f));
                 // The star first drifts 1 unit left and 1 unit up for 0.5 s, then flies 0.5 s to
                 // the score icon, and goes back to the pool when it arrives. The scale sequence
                 // above runs beside this one and lasts the same 0.5 s.
                 DOTween.Sequence()
-                    .Append(starGridObject.transform.DOMove(
-                        starGridObject.transform.position - new Vector3(1f, -1f, 0f), 0.5f))
+                    .Append(starObject.transform.DOMove(
+                        starObject.transform.position - new Vector3(1f, -1f, 0f), 0.5f))
                     .SetEase(Ease.OutSine)
-                    .Append(starGridObject.transform.DOMove(topStarIcon.transform.position, 0.5f)).OnComplete(
-                        () => { TrashMan.despawn(starGridObject); });
+                    .Append(starObject.transform.DOMove(topStarIcon.transform.position, 0.5f)).OnComplete(
+                        () => { TrashMan.despawn(starObject); });
             }
         }
 
