@@ -103,11 +103,11 @@ namespace net.priririx.lines2k.UI
             UpdateStoreBtn();
 
             int lastNum = GameObject.FindObjectOfType<GridMatch>().CurrMaxElement;
-            lastCellNumText.text = ConvertNumberToSystem(lastNum);
+            lastCellNumText.text = Helpers.FormatGameNumber(lastNum);
             lastCellNumText.color = gameSkins.GetBackgroundColorForNumber(lastNum);
             lastCellNumImage.color = gameSkins.GetColorForNumber(lastNum);
             lastCellNumImage.sprite = gameSkins.GetItemSprite();
-            bestCellNumText.text = ConvertNumberToSystem(ResourceManager.Instance.BestCellNum);
+            bestCellNumText.text = Helpers.FormatGameNumber(ResourceManager.Instance.BestCellNum);
             bestCellNumText.color = gameSkins.GetBackgroundColorForNumber(ResourceManager.Instance.BestCellNum);
             bestCellNumImage.color = gameSkins.GetColorForNumber(ResourceManager.Instance.BestCellNum);
             bestCellNumImage.sprite = gameSkins.GetItemSprite();
@@ -121,25 +121,6 @@ namespace net.priririx.lines2k.UI
             }
         }
 
-
-        string ConvertNumberToSystem(int number)
-        {
-            if (number < 1000)
-            {
-                return number.ToString();
-            }
-            else if (number < 1000000)
-            {
-                number = number / 1000;
-                return number + "K";
-            }
-            else if (number < 1000000000)
-            {
-                number = number / 1000000;
-                return number + "M";
-            }
-            return number.ToString();
-        }
 
 
 

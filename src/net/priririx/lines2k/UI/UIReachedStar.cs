@@ -38,7 +38,7 @@ namespace net.priririx.lines2k.UI
         /// </summary>
         public void UpdateValues(int num, bool isAlreadyRwd = false)
         {
-            titleText.text = $"{ConvertNumberToSystem(num)} {LanguageManager.Instance.GetTextValue("Reached")}";
+            titleText.text = $"{Helpers.FormatGameNumber(num)} {LanguageManager.Instance.GetTextValue("Reached")}";
             
             UpdateAddedStars(num);
             
@@ -94,32 +94,6 @@ namespace net.priririx.lines2k.UI
                     addedStars = 5;
                     break;
             }
-        }
-
-        /// <summary>
-        /// Integer division truncates: 2048 gives "2K", 16384 gives "16K", 1500000 gives "1M".
-        /// Values of a billion or more, and negatives, print in full.
-        /// </summary>
-        private string ConvertNumberToSystem(int number)
-        {
-            if (number < 1000)
-            {
-                return number.ToString();
-            }
-            
-            if (number < 1000000)
-            {
-                number /= 1000;
-                return number + "K";
-            }
-            
-            if (number < 1000000000)
-            {
-                number /= 1000000;
-                return number + "M";
-            }
-
-            return number.ToString();
         }
 
         /// <summary>
